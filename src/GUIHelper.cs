@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GUIHelper : MonoBehaviour {
+
+    void Start()
+    {
+        Destroy(gameObject);
+    }
+}
