@@ -1,4 +1,5 @@
 using UnityEngine;
+using Soomla;
 
 public class GUIGooglePlaySync : MonoBehaviour
 {

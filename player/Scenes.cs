@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ServerClientCommon;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The scenes of the build: the code that puts each scene's objects in place, and the values their inspectors held.
+public static class Scenes
+{
+    public static void RegisterAll()
+    {
+        SceneManager.RegisterBuilder("Loading", BuildLoading);
+        SceneManager.RegisterBuilder("GUI", BuildGUI);
+        SceneManager.RegisterBuilder("Soule", BaseScenes.BuildSoule);
+        // Manager loads "Level{RegionID}"; regions are numbered 1..N
+        for (int n = 0; n < Database.Regiondata.LevelNames.Length; n++)
+        {
+            int region = n;
+            SceneManager.RegisterBuilder("Level" + region, () => BaseScenes.BuildLevel(region));
+        }
+        SceneManager.SceneBuilt = SceneFiller.Fill;
+    }
+
+    // The start-up screen, and the Google Play sign-in that stays for the whole run.
+    static void BuildLoading()
+    {
+        GameObject services = new GameObject("GooglePlay");
+        services.AddComponent<GooglePlayManager>();
+
+        Loading loading = new GameObject("Loading").AddComponent<Loading>();
+        loading.RingRotationSpeed = -5;
+        loading.FadeStart = 0.2f;
+        loading.FadeSpeed = 2;
+        loading.AudioDelay = 0.5f;
+        loading.LoadDelay = 1.5f;
+        loading.DontDestroyOnExit = new GameObject[] { services };
+    }
+
+    // The menus and the game's managers; everything under one root that stays across the base and battle scenes.
+    static void BuildGUI()
+    {
+        GameObject root = new GameObject("GUI");
+        root.AddComponent<AndroidPlugin>();
+
+        // Manager first: its Start makes the client and the towers that the widgets' Start reads
+        Manager manager = Child(root, "Manager").AddComponent<Manager>();
+        manager.ServerAddress = "127.0.0.1";
+        manager.TestServerAddress = "127.0.0.1";
+        manager.DontDestroyList = new GameObject[] { root };
+        List<TextAsset> embedClients = new List<TextAsset>();
+        for (int i = 1; File.Exists(DataFile("EmbedClient" + i + ".txt")); i++)
+            embedClients.Add(new TextAsset(File.ReadAllText(DataFile("EmbedClient" + i + ".txt"))));
+        manager.EmbedClientTextAssets = embedClients.ToArray();
+
+        GameObject uiRoot = Child(root, "UI Root");
+        uiRoot.AddComponent<UIRoot>();
+        GameObject cameraObj = Child(uiRoot, "Camera");
+        Camera camera = cameraObj.AddComponent<Camera>();
+        cameraObj.AddComponent<UICamera>();
+
+        GUIControl gui = Child(uiRoot, "GUIControl").AddComponent<GUIControl>();
+        gui.NGUICamera = camera;
+        // the section table points at the widgets, so these are in place first
+        SceneFiller.FillNow(gui);
+        GuiSections.Fill(gui);
+        string[] tips = { GUIControl.PersianFix("برای دفاع بهتر از پایگاه، نگهبان ها را ارتقا دهید") };
+        gui.SplashScreen.TipOfTheDays = tips;
+        gui.LoadMainBaseScreen.TipOfTheDays = tips;
+        gui.LoadOppBaseScreen.TipOfTheDays = tips;
+
+        WidgetAttack attack = gui.Attack;
+        List<GUIMissionIcon> missions = new List<GUIMissionIcon>();
+        for (int i = 1; File.Exists(DataFile("Mission" + i + ".txt")); i++)
+        {
+            GUIMissionIcon icon = Child(attack.gameObject, "Mission" + i).AddComponent<GUIMissionIcon>();
+            icon.MissionData = new TextAsset(File.ReadAllText(DataFile("Mission" + i + ".txt")));
+            missions.Add(icon);
+        }
+        attack.Missions = missions.ToArray();
+
+        WidgetOpponentBase oppBase = gui.OppBase;
+        List<WidgetOpponentBase.OppBaseData> bases = new List<WidgetOpponentBase.OppBaseData>();
+        for (int region = 1; region < Database.Regiondata.LevelNames.Length; region++)
+        {
+            WidgetOpponentBase.OppBaseData data = new WidgetOpponentBase.OppBaseData();
+            data.Name = "Level" + region;
+            data.OppImageRect = new Rect(-400, -300, 800, 600);
+            data.MinMaxY = new Vector2(0, 10);
+            data.SpawnPointData = new TextAsset(File.ReadAllBytes(DataFile("SpawnPoints" + region + ".bytes")));
+            bases.Add(data);
+        }
+        oppBase.OpponentBases = bases.ToArray();
+
+        // the overlay prefabs that Manager copies for each tower and soldier
+        manager.SampleTowerOverlayEffect = Child(uiRoot, "TowerOverlayEffect", typeof(GUITowerOverlayEffect));
+        manager.SampleDefenderHealth = Child(uiRoot, "DefenderHealth", typeof(GUIDefenderHealth));
+        manager.SampleSpecialTowerOverlayEffect = Child(uiRoot, "SpecialTowerOverlayEffect", typeof(GUISpecialTowerOverlayEffect));
+        manager.SampleSouleBotOverlayEffect = Child(uiRoot, "SouleBotOverlayEffect", typeof(GUISouleBotOverlayEffect));
+    }
+
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject child = new GameObject(name, components);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    // src/Data, copied beside the program
+    static string DataFile(string name)
+    {
+        return Path.Combine(AppContext.BaseDirectory, "Data", name);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerClientCommon
+{
+    public enum ClientCondition : byte
+    {
+        Free = 0
+    }
+}

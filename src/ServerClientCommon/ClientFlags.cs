@@ -1,0 +1,10 @@
+using System;
+
+namespace ServerClientCommon
+{
+    [Flags]
+    public enum ClientFlags : byte
+    {
+        None = 0
+    }
+}

@@ -1,0 +1,8 @@
+namespace ServerClientCommon
+{
+    public struct ClientLogBot
+    {
+        public byte ID;
+        public byte Level;
+    }
+}

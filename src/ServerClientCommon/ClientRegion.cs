@@ -1,0 +1,8 @@
+namespace ServerClientCommon
+{
+    public struct ClientRegion
+    {
+        public ClientItemCondition Condition;
+        public int LastTime;
+    }
+}

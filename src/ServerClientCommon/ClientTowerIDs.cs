@@ -1,0 +1,7 @@
+namespace ServerClientCommon
+{
+    public static class ClientTowerIDs
+    {
+        public const ClientTowerID Empty = ClientTowerID.None;
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerClientCommon
+{
+    public enum ClientTrapID : byte
+    {
+        None = 0
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerClientCommon
+{
+    public enum EquiptID : byte
+    {
+        Kevlar = 1
+    }
+}

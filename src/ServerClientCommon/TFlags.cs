@@ -1,0 +1,7 @@
+namespace ServerClientCommon
+{
+    public static class TFlags
+    {
+        public const ClientBuildingExtraFlags Locked = ClientBuildingExtraFlags.Repairing;
+    }
+}
