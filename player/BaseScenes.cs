@@ -1,3 +1,5 @@
+using System.Reflection;
+using HutongGames.PlayMaker;
 using UnityEngine;
 
 // The objects of the "Soule" (headquarters hangar) and "Level<n>" (base) scenes, as their scene files would hold them.
@@ -59,6 +61,110 @@ public static class BaseScenes
         Place(cameraTrans.gameObject, position + new Vector3(0f, 1.5f, 2.5f), new Vector3(0f, 180f, 0f));
         bot.CameraTrans = cameraTrans;
         return bot;
+    }
+
+    // The GUI scene's prefabs that Manager copies into the 20 towers, the bomb and the safe: a tower holds the
+    // build-time model with a skin per tower type, the defender and his shield with a look per level.
+    public static void BuildTowerSamples(Manager manager, GameObject parent)
+    {
+        GameObject towerObj = new GameObject("SampleDefendTower");
+        towerObj.transform.SetParent(parent.transform);
+        DefendTower tower = towerObj.AddComponent<DefendTower>();
+        int types = ServerClientCommon.Database.Towers.Length - 1;
+
+        GameObject showcaseObj = Part(towerObj, "ShowcaseBot", Vector3.zero);
+        tower.ShowcaseBot = showcaseObj.AddComponent<BotDefenderShowcase>();
+        tower.ShowcaseBot.Skins = new GameObject[types];
+        for (int i = 0; i < types; i++)
+            tower.ShowcaseBot.Skins[i] = Part(showcaseObj, "Skin " + (i + 1), Vector3.zero);
+
+        // the defender: animator, AI clock, a skin and a weapon per tower type, head and chest hit zones
+        GameObject botObj = Part(towerObj, "TerroristBot", Vector3.zero);
+        botObj.AddComponent<Animator>();
+        DefenderFsm(botObj.AddComponent<PlayMakerFSM>().Fsm);
+        BotDefenderTerrorist bot = botObj.AddComponent<BotDefenderTerrorist>();
+        tower.TerroristBot = bot;
+        bot.Skins = new GameObject[types];
+        for (int i = 0; i < types; i++)
+            bot.Skins[i] = Part(botObj, "Skin " + (i + 1), Vector3.zero);
+        GameObject head = Part(botObj, "Head", new Vector3(0f, 1.6f, 0f));
+        BotBodyPart headZone = head.AddComponent<BotBodyPart>();
+        headZone.IsHead = true;
+        headZone.Radius = 0.2f;
+        headZone.DamageMultiplier = 2f;
+        bot.Head = head.transform;
+        Part(botObj, "Chest", new Vector3(0f, 1.2f, 0f)).AddComponent<BotBodyPart>();
+        bot.Weapon = Part(botObj, "Weapon", new Vector3(0f, 1.3f, 0.5f)).AddComponent<BotWeapon>();
+        // rifle, shotgun, pistol, sniper, machine gun: seconds between shots and reach
+        float[] rateOfFire = { 0.25f, 0.8f, 0.5f, 1.5f, 0.12f };
+        float[] range = { 60f, 25f, 40f, 150f, 60f };
+        BotWeapon.BotWeaponObject[] weapons = new BotWeapon.BotWeaponObject[types];
+        for (int i = 0; i < types; i++)
+        {
+            weapons[i] = new BotWeapon.BotWeaponObject();
+            weapons[i].Name = ServerClientCommon.Database.Towers[i + 1].Name;
+            weapons[i].RateOfFire = rateOfFire[i % rateOfFire.Length];
+            weapons[i].Range = range[i % range.Length];
+            weapons[i].BurstBulletsMax = 4;
+            weapons[i].ReloadDuration = 2f;
+            weapons[i].WeaponObj = Part(bot.Weapon.gameObject, "Weapon " + (i + 1), Vector3.zero);
+            weapons[i].MuzzleFlashEffect = Part(weapons[i].WeaponObj, "Muzzle", new Vector3(0f, 0f, 0.6f));
+            weapons[i].DamageCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0.3f));
+        }
+        typeof(BotWeapon).GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bot.Weapon, weapons);
+
+        GameObject shieldObj = Part(towerObj, "Shield", new Vector3(0f, 0f, 1f));
+        DefendShield shield = shieldObj.AddComponent<DefendShield>();
+        shield.MyDefender = bot;
+        shield.ShieldLevels = new DefendShield.DefenderShieldLevel[ServerClientCommon.Database.Towers[1].Healths.Length - 1];
+        for (int i = 0; i < shield.ShieldLevels.Length; i++)
+        {
+            DefendShield.DefenderShieldLevel level = new DefendShield.DefenderShieldLevel();
+            level.Name = "Level " + (i + 1);
+            level.ShieldOK = ShieldPart(shieldObj, level.Name + " OK");
+            level.ShieldDestroyed = ShieldPart(shieldObj, level.Name + " Destroyed");
+            level.ImpactEffect = ShieldPart(shieldObj, level.Name + " Impact");
+            level.DestroyEffect = ShieldPart(shieldObj, level.Name + " Destroy");
+            shield.ShieldLevels[i] = level;
+        }
+        bot.Shield = shield;
+        manager.SampleDefendTower = tower;
+
+        GameObject specialObj = new GameObject("SampleSpecialTower");
+        specialObj.transform.SetParent(parent.transform);
+        manager.SampleSpecialTower = specialObj.AddComponent<SpecialTower>();
+    }
+
+    // the defender's AI clock, as its FSM asset holds it (the states call BotDefenderTerrorist's AI_ methods)
+    static void DefenderFsm(Fsm fsm)
+    {
+        fsm.StartState = "In Cover";
+        fsm.AddState("In Cover").AddTransition(Fsm.FinishedEvent, "Select Enemy").WaitVariable = "IncoverDuration";
+        fsm.AddState("Select Enemy", "AI_SelectEnemy").AddTransition("EnemyFound", "Unhide").AddTransition("NoEnemy", "In Cover");
+        fsm.AddState("Unhide", "AI_Unhide").AddTransition(Fsm.FinishedEvent, "Shooting").WaitVariable = "UnhideDuration";
+        fsm.AddState("Shooting", "AI_Shooting").AddTransition("FinishedShooting", "Hide").AddTransition("OutOfAmmo", "Reloading").RepeatVariable = "RateOfFire";
+        fsm.AddState("Reloading").AddTransition(Fsm.FinishedEvent, "Reloaded").WaitVariable = "ReloadDuration";
+        fsm.AddState("Reloaded", "AI_Reloading").AddTransition("FinishedReloading", "Hide");
+        fsm.AddState("Hide", "AI_Hide").AddTransition(Fsm.FinishedEvent, "In Cover").WaitVariable = "HideDuration";
+        fsm.AddGlobalTransition("SelectEnemy", "Select Enemy");
+        fsm.Variables.GetFsmFloat("IncoverDuration").Value = 2f;
+        fsm.Variables.GetFsmFloat("UnhideDuration").Value = 0.5f;
+        fsm.Variables.GetFsmFloat("HideDuration").Value = 1f;
+    }
+
+    static GameObject Part(GameObject parent, string name, Vector3 localPosition)
+    {
+        GameObject part = new GameObject(name);
+        part.transform.SetParent(parent.transform);
+        part.transform.localPosition = localPosition;
+        return part;
+    }
+
+    static GameObject ShieldPart(GameObject shield, string name)
+    {
+        GameObject part = Part(shield, name, Vector3.zero);
+        part.SetActive(false);
+        return part;
     }
 
     public static void BuildLevel(int n)

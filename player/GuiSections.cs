@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ServerClientCommon;
 using UnityEngine;
 using SECTION = GUIControl.SECTION;
@@ -10,7 +9,6 @@ public static class GuiSections
 {
     public static void Fill(GUIControl gui)
     {
-        Widgets(gui);
         Transform bottom = gui.BottomWidget.transform;
         Transform home = gui.Terrority.transform;
         Transform equipments = gui.Equipments.transform;
@@ -84,91 +82,30 @@ public static class GuiSections
         Wire(gui.SelectSlot.btnEquipt1, gui.EquiptShowcase, "btnSlot1_Clicked");
         Wire(gui.SelectSlot.btnEquipt2, gui.EquiptShowcase, "btnSlot2_Clicked");
 
+        // the rewarded-video ads' wrapper
+        Child(gui.transform, "TapsellManager").AddComponent<TapsellManager>();
+
+        // the soldier screen's buttons: buying a soldier is its rank upgrade from rank 0
+        WidgetStrikerBotEquipts bot = gui.StrikerBotEquipts;
+        Wire(bot.btnBuy, bot, "btnUpgradeRank_Clicked");
+        Wire(bot.btnRank, bot, "btnUpgradeRank_Clicked");
+        Wire(bot.btnWeapon, bot, "btnUpgradeWeapon_Clicked");
+        Wire(bot.btnKevlar, bot, "btnUpgradeKevlar_Clicked");
+        Wire(bot.btnHurray, bot, "btnHurry_Clicked");
+
+        // the settings screen's switches, each kept under the PlayerPrefs key that its code reads
+        Transform setting = gui.Setting.transform;
+        Switch<GUIOnOffAudio>(setting, "Audio");
+        Switch<GUIOnOffMusic>(setting, "Music");
+        Switch<GUIOnOffAutoTrigger>(setting, "AutoTrigger");
+        ThreeState<GUIThreeStateGraphics>(setting, "Graphic");
+        ThreeState<GUIThreeStateResolution>(setting, "Resolution");
+        ThreeState<GUIThreeStateSensitivity>(setting, "Sensitivity");
+
         // the showcases' 3-D models, one an item, [ID - 1]
-        if (gui.WeaponShowcase.weaponModels == null || gui.WeaponShowcase.weaponModels.Length == 0)
-            gui.WeaponShowcase.weaponModels = Models(gui.WeaponShowcase.transform, "Weapon Model", Database.Weapons.Length - 1);
-        if (gui.EquiptShowcase.EquipmentModels == null || gui.EquiptShowcase.EquipmentModels.Length == 0)
-            gui.EquiptShowcase.EquipmentModels = Models(gui.EquiptShowcase.transform, "Equipment Model", Database.Equipments.Length - 1);
-        if (gui.TowersShowcase.DefenderSkins == null || gui.TowersShowcase.DefenderSkins.Length == 0)
-            gui.TowersShowcase.DefenderSkins = Models(gui.TowersShowcase.transform, "Defender Skin", Database.Towers.Length - 1);
-    }
-
-    // The widgets that the table names, each on a child named after its field, with the parts that its code finds
-    // by name or on itself (the containers it animates, its panel, its audio sources); the scene's filler fills their fields.
-    static void Widgets(GUIControl gui)
-    {
-        gui.SplashScreen = Make(gui.SplashScreen, gui, "SplashScreen", typeof(UIPanel));
-        gui.LoadMainBaseScreen = Make(gui.LoadMainBaseScreen, gui, "LoadMainBaseScreen", typeof(UIPanel));
-        gui.LoadOppBaseScreen = Make(gui.LoadOppBaseScreen, gui, "LoadOppBaseScreen", typeof(UIPanel));
-        gui.BottomWidget = Make(gui.BottomWidget, gui, "BottomWidget", typeof(UIWidget));
-        gui.Terrority = Make(gui.Terrority, gui, "Terrority");
-        gui.EditLayout = Make(gui.EditLayout, gui, "EditLayout", "Main Container", "Top Container");
-        gui.Inventory = Make(gui.Inventory, gui, "Inventory", "Bottom Container");
-        gui.HeadQuarter = Make(gui.HeadQuarter, gui, "HeadQuarter", "Main Container");
-        gui.PlayerEquipts = Make(gui.PlayerEquipts, gui, "PlayerEquipts", "Right Container");
-        gui.StrikerBotEquipts = Make(gui.StrikerBotEquipts, gui, "StrikerBotEquipts", "Right Container");
-        gui.ATM = Make(gui.ATM, gui, "ATM");
-        gui.Regions = Make(gui.Regions, gui, "Regions", "Bottom Container", "Main Container", "Right Container");
-        gui.Attack = Make(gui.Attack, gui, "Attack", "Back Container", "Left Container");
-        gui.SinglePlayerMissionInfo = Make(gui.SinglePlayerMissionInfo, gui, "SinglePlayerMissionInfo", "Right Container");
-        gui.AttackSearch = Make(gui.AttackSearch, gui, "AttackSearch", "Main Container");
-        gui.OppBase = Make(gui.OppBase, gui, "OppBase", "Bottom Container", "Center Container", "Top Container");
-        gui.StrikeBegin = Make(gui.StrikeBegin, gui, "StrikeBegin", "Main Container");
-        gui.StrikeHUD = Make(gui.StrikeHUD, gui, "StrikeHUD", "Bottom Container", "Left Container", "Main Container", "Right Container", "Top Container",
-            typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
-        gui.StrikeEnd = Make(gui.StrikeEnd, gui, "StrikeEnd", "Main Container", typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
-        gui.Setting = Make(gui.Setting, gui, "Setting", "Main Container");
-        gui.Equipments = Make(gui.Equipments, gui, "Equipments");
-        gui.EquiptShowcase = Make(gui.EquiptShowcase, gui, "EquiptShowcase", "Bottom Container", "Left Container", "Main Container", "Right Container");
-        gui.WeaponShowcase = Make(gui.WeaponShowcase, gui, "WeaponShowcase");
-        gui.TowersShowcase = Make(gui.TowersShowcase, gui, "TowersShowcase");
-        gui.DefendLogs = Make(gui.DefendLogs, gui, "DefendLogs", "Main Container", "Top Container");
-        gui.Ranking = Make(gui.Ranking, gui, "Ranking", "Main Container", "Top Container");
-        gui.ConnectionStat = Make(gui.ConnectionStat, gui, "ConnectionStat", typeof(UIPanel));
-
-        gui.ATMUpgrade = Make(gui.ATMUpgrade, gui, "ATMUpgrade");
-        gui.BuyAmmo = Make(gui.BuyAmmo, gui, "BuyAmmo", "Center Container");
-        gui.BuyGold = Make(gui.BuyGold, gui, "BuyGold", "Center Container");
-        gui.ChangeName = Make(gui.ChangeName, gui, "ChangeName", "Center Container");
-        gui.DailyReward = Make(gui.DailyReward, gui, "DailyReward", typeof(UIPanel));
-        gui.DefendLogPopup = Make(gui.DefendLogPopup, gui, "DefendLogPopup", typeof(UIPanel));
-        gui.EquiptUpgrade = Make(gui.EquiptUpgrade, gui, "EquiptUpgrade", "Center Container");
-        gui.FillEnergy = Make(gui.FillEnergy, gui, "FillEnergy", "Center Container");
-        gui.GooglePlayProblem = Make(gui.GooglePlayProblem, gui, "GooglePlayProblem", "Center Container");
-        gui.InviteCode = Make(gui.InviteCode, gui, "InviteCode", "Center Container");
-        gui.SelectSlot = Make(gui.SelectSlot, gui, "SelectSlot", "Center Container");
-        gui.StrikerBotInfo = Make(gui.StrikerBotInfo, gui, "StrikerBotInfo", "Center Container");
-        gui.StrikerBotUpgrade = Make(gui.StrikerBotUpgrade, gui, "StrikerBotUpgrade");
-        gui.SureToAttack = Make(gui.SureToAttack, gui, "SureToAttack");
-        gui.SureToSpendGold = Make(gui.SureToSpendGold, gui, "SureToSpendGold");
-        gui.Guards = Make(gui.Guards, gui, "Guards", "Center Container");
-        gui.Exit = Make(gui.Exit, gui, "Exit", "Center Container");
-
-        WidgetSelectSlot slot = gui.SelectSlot;
-        slot.btnWeapon1 = Make(slot.btnWeapon1, slot, "btnWeapon1");
-        slot.btnWeapon2 = Make(slot.btnWeapon2, slot, "btnWeapon2");
-        slot.btnEquipt1 = Make(slot.btnEquipt1, slot, "btnEquipt1");
-        slot.btnEquipt2 = Make(slot.btnEquipt2, slot, "btnEquipt2");
-
-        string tip = GUIControl.PersianFix("برای دفاع بهتر از پایگاه، نگهبان ها را ارتقا دهید");
-        gui.LoadMainBaseScreen.TipOfTheDays = new string[] { tip };
-        gui.LoadOppBaseScreen.TipOfTheDays = new string[] { tip };
-    }
-
-    // parts: a string is a child holding a UIWidget, a type is a component on the widget's own object
-    static T Make<T>(T current, Component parent, string name, params object[] parts) where T : Component
-    {
-        if (current != null)
-            return current;
-        GameObject go = Child(parent.transform, name);
-        foreach (object part in parts)
-        {
-            if (part is string)
-                Child(go.transform, (string)part).AddComponent<UIWidget>();
-            else
-                go.AddComponent((System.Type)part);
-        }
-        return go.AddComponent<T>();
+        gui.WeaponShowcase.weaponModels = Models(gui.WeaponShowcase.transform, "Weapon Model", Database.Weapons.Length - 1);
+        gui.EquiptShowcase.EquipmentModels = Models(gui.EquiptShowcase.transform, "Equipment Model", Database.Equipments.Length - 1);
+        gui.TowersShowcase.DefenderSkins = Models(gui.TowersShowcase.transform, "Defender Skin", Database.Towers.Length - 1);
     }
 
     static SectionStruct Section(SECTION section, MenuWidget widget, SECTION back, CAMERA camera, string data, GUIBottomButton button, bool hideBottom)
@@ -221,30 +158,35 @@ public static class GuiSections
     // a bottom-bar button "btn<Section>", lit while its section is shown
     static GUIBottomButton BottomButton(Transform bottom, SECTION section)
     {
-        GameObject go = Child(bottom, "btn" + section);
-        Child(go.transform, "Color");
-        Child(go.transform, "Gradient");
-        GUIBottomButton button = go.AddComponent<GUIBottomButton>();
+        GUIBottomButton button = Child(bottom, "btn" + section).AddComponent<GUIBottomButton>();
         button.CorrespondingSection = section;
-        Wire(go.AddComponent<UIButton>(), button, "GoToCorrespondingSection");
         return button;
     }
 
     // a button "btn<Section>" on a screen that leads to that section
     static void SectionButton(Transform parent, SECTION section)
     {
-        GameObject go = Child(parent, "btn" + section);
-        GUISectionButton button = go.AddComponent<GUISectionButton>();
-        button.CorrespondingSection = section;
-        Wire(go.AddComponent<UIButton>(), button, "GoToCorrespondingSection");
+        Child(parent, "btn" + section).AddComponent<GUISectionButton>().CorrespondingSection = section;
+    }
+
+    // an on/off switch "btn<PrefName>"
+    static void Switch<T>(Transform parent, string prefName) where T : GUIOnOffToggle
+    {
+        GameObject go = Child(parent, "btn" + prefName);
+        T toggle = go.AddComponent<T>();
+        toggle.PrefName = prefName;
+        Wire(go.AddComponent<UIButton>(), toggle, "Toggle");
+    }
+
+    // a low/medium/high switch "btn<PrefName>"
+    static void ThreeState<T>(Transform parent, string prefName) where T : GUIThreeStateButton
+    {
+        Child(parent, "btn" + prefName).AddComponent<T>().PrefName = prefName;
     }
 
     static void Wire(UIButton button, MonoBehaviour target, string method)
     {
-        if (button.onClick == null)
-            button.onClick = new List<EventDelegate>();
-        if (button.onClick.Count == 0)
-            button.onClick.Add(new EventDelegate(target, method));
+        button.onClick.Add(new EventDelegate(target, method));
     }
 
     static GameObject[] Models(Transform parent, string name, int count)

@@ -11,6 +11,7 @@ public static class SceneFiller
 
     // the objects the filler made, which are not the builder's
     static readonly HashSet<GameObject> made = new HashSet<GameObject>();
+    static readonly List<GameObject> madeInOrder = new List<GameObject>();
     static List<GameObject> partsQueue;
 
     // what the scripts look up on their own object, by type or by child name, as the scene's objects held it
@@ -87,6 +88,9 @@ public static class SceneFiller
         new Size(typeof(WidgetRegions), "ReionSplashTextures", ServerClientCommon.Database.Regiondata.LevelNames.Length - 1),
         new Size(typeof(WidgetLoadBase), "RegionSplashes", ServerClientCommon.Database.Regiondata.LevelNames.Length - 1),
         new Size(typeof(BotDefenderShowcase), "Skins", ServerClientCommon.Database.Towers.Length - 1),
+        // a defender holds the weapon of its tower type, a striker the weapon of its bot ID
+        new Size(typeof(BotWeapon), "Weapons", Math.Max(ServerClientCommon.Database.Towers.Length, ServerClientCommon.Database.StrikerBots.Length) - 1),
+        new Size(typeof(DefendShield), "ShieldLevels", ServerClientCommon.Database.Towers[1].Healths.Length - 1),
     };
 
     class Size
@@ -129,9 +133,15 @@ public static class SceneFiller
                 FillFields(c, c, placed, new List<Component> { c }, 0);
         }
         List<GameObject> all = new List<GameObject>(created);
-        all.AddRange(made);
+        HashSet<GameObject> listed = new HashSet<GameObject>(created);
+        foreach (GameObject go in madeInOrder)
+        {
+            if (listed.Add(go))
+                all.Add(go);
+        }
         AddParts(all, placed);
         made.Clear();
+        madeInOrder.Clear();
     }
 
     // Fills one component's fields at once, for a builder that needs them before its scene is done.
@@ -173,6 +183,13 @@ public static class SceneFiller
             GameObject go = objects[i];
             foreach (Component c in go.GetComponents<Component>())
             {
+                if (c is MonoBehaviour && c.GetType().Assembly == typeof(Manager).Assembly)
+                    AddButtons((MonoBehaviour)c);
+                foreach (string[] input in Inputs)
+                {
+                    if (c.GetType().Name == input[0])
+                        AddInput(c, input[1], input.Length > 2 ? input[2] : null);
+                }
                 foreach (Part part in Parts)
                 {
                     if (!part.Owner.IsInstanceOfType(c))
@@ -194,6 +211,66 @@ public static class SceneFiller
         }
         partsQueue = null;
     }
+
+    // the scene's buttons wired to the script's click handlers: a child "btnX" for btnX_Clicked, the object itself for its own handler
+    static void AddButtons(MonoBehaviour owner)
+    {
+        for (Type t = owner.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                if (m.ReturnType != typeof(void) || m.GetParameters().Length != 0)
+                    continue;
+                GameObject holder = null;
+                int end = m.Name.LastIndexOf("_Click", StringComparison.OrdinalIgnoreCase);
+                if (end > 0 && (m.Name.Length == end + 6 || m.Name.Substring(end + 6).ToLowerInvariant() == "ed"))
+                {
+                    string name = m.Name.Substring(0, end);
+                    Transform found = owner.transform.FindChild(name);
+                    holder = found != null ? found.gameObject : Child(owner.gameObject, name);
+                }
+                else if (Array.IndexOf(SelfClicks, m.Name) >= 0)
+                {
+                    holder = owner.gameObject;
+                }
+                if (holder == null)
+                    continue;
+                UIButton button = holder.GetComponent<UIButton>() ?? holder.AddComponent<UIButton>();
+                if (button.onClick == null)
+                    button.onClick = new List<EventDelegate>();
+                if (button.onClick.Count == 0)
+                    button.onClick.Add(new EventDelegate(owner, m.Name));
+            }
+        }
+    }
+
+    // the labels that show what the player types: the scene put a UIInput on them, and a GUIInput that
+    // shows the shaped text on the display label
+    static readonly string[][] Inputs =
+    {
+        new string[] { "WidgetChangeName", "lblInput", "lblName" },
+        new string[] { "GUITutStepUserName", "lblInput", "lblName" },
+        new string[] { "WidgetInviteCode", "lblInput" },
+        new string[] { "WidgetSetting", "lblManualRecoveryID" },
+        new string[] { "WidgetSetting", "lblManualRecoveryCODE" },
+    };
+
+    static void AddInput(Component owner, string labelField, string shownField)
+    {
+        UILabel label = owner.GetType().GetField(labelField).GetValue(owner) as UILabel;
+        if (label == null || label.GetComponent<UIInput>() != null)
+            return;
+        UIInput input = label.gameObject.AddComponent<UIInput>();
+        input.label = label;
+        if (shownField == null)
+            return;
+        GUIInput shown = label.gameObject.AddComponent<GUIInput>();
+        shown.ShowLable = owner.GetType().GetField(shownField).GetValue(owner) as UILabel;
+        input.onChange.Add(new EventDelegate(shown, "ShowText"));
+    }
+
+    // handlers of a tap on the script's own object
+    static readonly string[] SelfClicks = { "Clicked", "btnClicked", "GoToCorrespondingSection" };
 
     // the game's scripts and the plug-ins (NGUI); the engine's own components keep their state
     static bool IsGameType(Type type)
@@ -249,7 +326,7 @@ public static class SceneFiller
             }
             else if (type == typeof(string))
             {
-                f.SetValue(target, string.Empty);
+                f.SetValue(target, Text(f.Name));
             }
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
@@ -297,7 +374,7 @@ public static class SceneFiller
             else if (element == typeof(GameObject))
                 array.SetValue(Child(owner.gameObject, item), i);
             else if (element == typeof(string))
-                array.SetValue(string.Empty, i);
+                array.SetValue(Text(name), i);
             else if (element == typeof(AnimationCurve))
                 array.SetValue(Ramp(), i);
             else if (IsSerializableClass(element))
@@ -308,6 +385,13 @@ public static class SceneFiller
             }
         }
         return array;
+    }
+
+    // the inspector's texts (strX, DicX) are shown by their names; other strings are empty, as Unity leaves them
+    static string Text(string fieldName)
+    {
+        bool text = fieldName.Length > 3 && (fieldName.StartsWith("str") || fieldName.StartsWith("Dic")) && char.IsUpper(fieldName[3]);
+        return text ? fieldName : string.Empty;
     }
 
     static AnimationCurve Ramp()
@@ -371,6 +455,7 @@ public static class SceneFiller
         GameObject child = new GameObject(name);
         child.transform.SetParent(parent.transform);
         made.Add(child);
+        madeInOrder.Add(child);
         if (partsQueue != null)
             partsQueue.Add(child);
         return child;

@@ -59,6 +59,12 @@ public static class Scenes
         Camera camera = cameraObj.AddComponent<Camera>();
         cameraObj.AddComponent<UICamera>();
 
+        // the attack marker starts before the opponent-base screen, which hides it when that screen starts
+        GameObject attackHere = new GameObject("SampleAttackHere", typeof(UISprite), typeof(GUIOppBaseAttackHere));
+        WidgetOpponentBase oppBase = Child(uiRoot, "OppBase", typeof(WidgetOpponentBase)).GetComponent<WidgetOpponentBase>();
+        attackHere.transform.SetParent(oppBase.transform);
+        oppBase.SampleAttackHere = attackHere.GetComponent<GUIOppBaseAttackHere>();
+
         GUIControl gui = Child(uiRoot, "GUIControl").AddComponent<GUIControl>();
         gui.NGUICamera = camera;
         // the section table points at the widgets, so these are in place first
@@ -68,6 +74,16 @@ public static class Scenes
         gui.SplashScreen.TipOfTheDays = tips;
         gui.LoadMainBaseScreen.TipOfTheDays = tips;
         gui.LoadOppBaseScreen.TipOfTheDays = tips;
+
+        // the strike HUD's touch pads, which the player's input and the sensitivity switch read
+        Child(gui.StrikeHUD.gameObject, "LookPad", typeof(GUILookTouchPad));
+        Child(gui.StrikeHUD.gameObject, "MovePadDy", typeof(GUIMoveTouchPadDy));
+        Child(gui.StrikeHUD.gameObject, "MovePadSt", typeof(GUIMoveTouchPadSt));
+
+        // the lists of the ranking screen
+        gui.Ranking.TopPlayerCnt = 20;
+        gui.Ranking.MyLeaguePlayerCnt = 20;
+        gui.Ranking.ItemDistant = 60;
 
         WidgetAttack attack = gui.Attack;
         List<GUIMissionIcon> missions = new List<GUIMissionIcon>();
@@ -79,13 +95,12 @@ public static class Scenes
         }
         attack.Missions = missions.ToArray();
 
-        WidgetOpponentBase oppBase = gui.OppBase;
         List<WidgetOpponentBase.OppBaseData> bases = new List<WidgetOpponentBase.OppBaseData>();
         for (int region = 1; region < Database.Regiondata.LevelNames.Length; region++)
         {
             WidgetOpponentBase.OppBaseData data = new WidgetOpponentBase.OppBaseData();
             data.Name = "Level" + region;
-            data.OppImageRect = new Rect(-400, -300, 800, 600);
+            data.OppImageRect = new Rect(0.1f, 0.1f, 0.8f, 0.8f);
             data.MinMaxY = new Vector2(0, 10);
             data.SpawnPointData = new TextAsset(File.ReadAllBytes(DataFile("SpawnPoints" + region + ".bytes")));
             bases.Add(data);

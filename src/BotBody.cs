@@ -2,7 +2,19 @@ using UnityEngine;
 
 /// <summary>
 /// The shared body of the AI bots (strikers and defenders): animator, PlayMaker AI, weapon, target and shooting.
+/// The bot's hit zones are the BotBodyPart components under it (head and chest).
+/// A striker's FSM (start "Select"; "FallBack" from any state goes to "Going To Cover"):
+/// Select: AI_SelectEnemyAndCover, wait ShootInterval, then Main Cover Delayed.
+/// Going To Cover: AI_GoingToCover every frame; "ReachedCover": First Cover (AI_FirstCover, AI_FixPosAndRot), then Main Cover.
+/// Main Cover: AI_MainCoverInstant ("OutOfAmmo": Reloading), wait ShootInterval, then Main Cover Delayed.
+/// Main Cover Delayed: AI_MainCoverDelayed; "EngageFrontEnemy": Front Shooting; "EngageBackEnemy": Unhide; else Select.
+/// Front Shooting: AI_Shooting each RateOfFire until "FinishedFrontShooting": Select.
+/// Unhide: wait UnhideDuration; Back Shooting: AI_Shooting each RateOfFire until "FinishedBackShooting": Hide.
+/// Hide: AI_Hide, AI_FixRotationForHiding, wait HideDuration, then Select.
+/// Reloading: wait ReloadDuration, then AI_Reloading; "FinishedReloading": Select.
 /// </summary>
+[RequireComponent(typeof(Animator))]
+[RequireComponent(typeof(PlayMakerFSM))]
 public abstract class BotBody : Character
 {
     [Header("Bot Body -------------------------------------------------")]
@@ -18,6 +30,8 @@ public abstract class BotBody : Character
     internal PlayMakerFSM PlayMaker;
     internal Character EngagedChar;
     internal BotBodyPart[] BodyParts;
+
+    private NavMeshAgent Agent;
 
     protected float EngagingTimer;
     protected float Accuracy;
@@ -47,6 +61,7 @@ public abstract class BotBody : Character
 
         AnimatorComponent = GetComponent<Animator>();
         PlayMaker = GetComponent<PlayMakerFSM>();
+        Agent = GetComponent<NavMeshAgent>();
         BodyParts = GetComponentsInChildren<BotBodyPart>();
 
         for (int i = 0; i < Skins.Length; i++)
@@ -64,6 +79,18 @@ public abstract class BotBody : Character
         EngagingTimer = 0;
         BurstBullets = 0;
         SpineLocalPosOffset = Vector3.zero;
+    }
+
+    /// <summary>
+    /// The walk: the walking animation carries the body along its NavMeshAgent's steering
+    /// (the agent itself does not move it). Defenders have no agent.
+    /// </summary>
+    void Update()
+    {
+        if (Agent == null || IsDead)
+            return;
+
+        transform.position += Agent.velocity * Time.deltaTime;
     }
 
     /// <summary>

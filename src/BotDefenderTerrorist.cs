@@ -155,7 +155,7 @@ public class BotDefenderTerrorist : BotBody
 
     #endregion
 
-    void Update()
+    void LateUpdate()
     {
         if (IsDead || EngagedChar == null)
             return;

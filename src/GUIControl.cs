@@ -173,11 +173,8 @@ public class GUIControl : MonoBehaviour
         CurrentSubSection = null;
     }
 
-    // Widgets whose Hide touches the game's objects need Manager started: the GUI starts on the first frame.
-    private void StartGUI()
+    private void Start()
     {
-        GoToSection(SECTION.SplashScreen);
-
         // A MenuWidget gives its data only on a Show that follows a Hide, so every widget starts hidden.
         TopWidget.gameObject.SetActive(false);
         LevelUpEffect.gameObject.SetActive(false);
@@ -197,15 +194,14 @@ public class GUIControl : MonoBehaviour
             if (section.SectionWidget != SplashScreen)
                 section.SectionWidget.Hide();
         }
+
+        GoToSection(SECTION.SplashScreen);
     }
 
     private void Update()
     {
-        if (CurrentSection == null)
-            StartGUI();
-
         if (Input.GetKeyDown(KeyCode.Escape))
-            BackKey_Pressed();
+            BackKey();
 
         if (ToastTimer > 0)
         {
@@ -350,7 +346,7 @@ public class GUIControl : MonoBehaviour
     }
 
     // The Android back key: back, and at Home the exit popup.
-    public void BackKey_Pressed()
+    private void BackKey()
     {
         if (PopupStack.Count == 0 && CurrentSection != null && CurrentSection.Section == SECTION.Home)
             ShowPopupMessage(POPUP.Exit, string.Empty);
@@ -367,16 +363,6 @@ public class GUIControl : MonoBehaviour
     {
         SectionStruct s = FindSectionStruct(section);
         return s == null ? null : s.SectionWidget as T;
-    }
-
-    public T FindPopup<T>(POPUP popup) where T : MenuWidget
-    {
-        foreach (PopupStruct p in Popups)
-        {
-            if (p.Popup == popup)
-                return p.PopupWidget as T;
-        }
-        return null;
     }
 
     private SectionStruct FindSectionStruct(SECTION section)

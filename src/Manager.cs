@@ -660,6 +660,7 @@ public class Manager : MonoBehaviour
 					loc.Z = short.Parse(arrloc[2]);
 					DefendTowers[i].GridToPosition(loc);
 					DefendTowers[i].transform.localEulerAngles = new Vector3(0, byte.Parse(arrloc[3]) * 1.412f, 0);
+					Client.Towers[i].Rotation = byte.Parse(arrloc[3]);
 					Client.Towers[i].ExtraFlags = (ClientBuildingExtraFlags)(byte.Parse(arrloc[4]));
 				}
 			}

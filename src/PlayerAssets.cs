@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Handle on the first-person player rig. The body (playerObj) is the object of the FPSPlayer component.
+/// Handle on the first-person player rig: its own camera (FPSPlayer moves it with the body; not the GUI camera),
+/// the body (playerObj, the object of the FPSPlayer component), the input, the weapons and the bots' gunshot sounds.
 /// </summary>
 public class PlayerAssets : MonoBehaviour
 {

@@ -11,7 +11,6 @@ public class WidgetStrikerBotUpgrade : MenuWidget
     public UIProgressBar prgProp;
     public UIProgressBar prgPropNext;
     public UILabel lblUpgradeCost;
-    public UIButton btnBotUpgradeFinal;
     public string strBuyTitle;
     public string strRankUpgradeTitle;
     public string strAccuracy;

@@ -4,8 +4,6 @@ public class WidgetSureToAttack : MenuWidget
 {
     public UILabel lblTitle;
     public UILabel lblContent;
-    public UIButton btnSureToAttack;
-    public UIButton btnCancel;
     public UIWidget CenterContainer;
 
     // "title#content": attacking now ends the player's own shield

@@ -5,8 +5,6 @@ public class WidgetSureToSpendGold : MenuWidget
     public UILabel lblTitle;
     public UILabel lblContent;
     public UILabel lblGoldAmount;
-    public UIButton btnSpendGold;
-    public UIButton btnCancel;
     public string strNotEnoughGold;
     public Color EnoughColor;
     public Color NotEnoughColor;

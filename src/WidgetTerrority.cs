@@ -7,8 +7,6 @@ public class WidgetTerrority : MenuWidget
     public GUIDailyRewardSmall DailyRewardSmall;
     public UILabel lblShieldTime;
 
-    public UIButton btnGuards;
-
     public override void UpdateGUIInfo()
     {
         base.UpdateGUIInfo();

@@ -15,9 +15,6 @@ public class WidgetTowersShowcase : MenuWidget
     public UIProgressBar prgDamage;
     public UIProgressBar prgAccuracy;
     public UILabel lblCount;
-    public UILabel lblBuyCost;
-    public Color EnoughColor;
-    public Color NotEnoughColor;
 
     public UIWidget LeftContainer;
     public UIWidget MainContainer;
@@ -87,8 +84,6 @@ public class WidgetTowersShowcase : MenuWidget
                 count++;
         }
         lblCount.text = string.Format("X{0}", count);
-        lblBuyCost.text = string.Format("{0:N0}", dbTower.UpgradeCost[1]);
-        lblBuyCost.color = Manager.Client.Money >= dbTower.UpgradeCost[1] ? EnoughColor : NotEnoughColor;
     }
 
     public void DeselectAll()

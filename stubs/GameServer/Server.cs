@@ -73,13 +73,13 @@ namespace GameServer
                 {
                     packet = Udp.Receive(ref remote);
                 }
-                catch (SocketException)
+                catch (SocketException) when (Udp.Client != null)
                 {
                     continue; // a client went away
                 }
-                catch (ObjectDisposedException)
+                catch (Exception)
                 {
-                    return;
+                    return; // stopped
                 }
                 if (!GameSession.CheckPacket(packet) || packet.Length < CONSTANTS.PPServData + 4
                     || packet[CONSTANTS.PPAck] != (byte)CONSTANTS.AckCondition.Request)
@@ -170,14 +170,13 @@ namespace GameServer
             c.ExtraInfo[0].SafePos.X = Database.Regiondata.DefaultSafeX[1];
             c.ExtraInfo[0].SafePos.Y = Database.Regiondata.DefaultSafeY[1];
             c.ExtraInfo[0].SafePos.Z = Database.Regiondata.DefaultSafeZ[1];
-            c.ExtraInfo[0].EnergyTime = now - Database.EnergyCapacity(0) * Database.EnergyRecharge;
+            c.ExtraInfo[0].EnergyTime = 0; // full; the daily reward is ready at once too
             c.ExtraInfo[0].WeaponSlot1 = Database.StartWeaponSlot1;
             c.ExtraInfo[0].WeaponSlot2 = Database.StartWeaponSlot2;
             c.ExtraInfo[0].KevlarPercent = 100;
             c.ExtraInfo[0].ATM.Level = 1;
             c.ExtraInfo[0].ATM.Condition = ClientItemCondition.Ready;
             c.ExtraInfo[0].ATM.LastTime = now;
-            c.ExtraInfo[0].RewardFinishTime = now;
             c.Regions[0].Condition = ClientItemCondition.Ready;
             foreach (byte w in new byte[] { Database.StartWeaponSlot1, Database.StartWeaponSlot2 })
             {

@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using ServerClientCommon;
 using UnityEngine;
 using Xunit;
@@ -32,6 +35,174 @@ public class BaseTests
         return loc;
     }
 
+    // The game up to its Home screen, a new account on the server stand-in.
+    static void BootToHome()
+    {
+        TestGame.Boot();
+        // the GUI scene's tower prefabs (BaseScenes.BuildTowerSamples) until Scenes.BuildGUI places them itself; before its filler runs
+        Action<string, List<GameObject>> filler = UnityEngine.SceneManagement.SceneManager.SceneBuilt;
+        UnityEngine.SceneManagement.SceneManager.SceneBuilt = (name, created) =>
+        {
+            Manager manager = name == "GUI" ? UnityEngine.Object.FindObjectOfType<Manager>() : null;
+            if (manager != null && manager.SampleDefendTower == null)
+            {
+                HashSet<GameObject> before = new HashSet<GameObject>();
+                foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+                    before.Add(t.gameObject);
+                BaseScenes.BuildTowerSamples(manager, manager.gameObject);
+                foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+                {
+                    if (!before.Contains(t.gameObject))
+                        created.Add(t.gameObject);
+                }
+            }
+            filler(name, created);
+        };
+        Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.Home), 60));
+    }
+
+    // The account as the server stand-in holds it: what the game sent.
+    static GameClient ServerAccount()
+    {
+        object server = typeof(TestGame).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        IDictionary accounts = (IDictionary)server.GetType().GetField("Accounts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+        foreach (object account in accounts.Values)
+        {
+            if (((GameClient)account.GetType().GetField("Client").GetValue(account)).ClientID == Manager.Client.ClientID)
+                return (GameClient)account.GetType().GetField("Client").GetValue(account);
+        }
+        return null;
+    }
+
+    static void EnterMainBase()
+    {
+        GUIControl.Me.GoToSection(GUIControl.SECTION.LoadMainBase, string.Empty);
+        Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.LoadMainBase), 5));
+        Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.Home), 30));
+    }
+
+    [Fact]
+    public void EnteringTheMainBaseMovesMisplacedTowersToTheInventory()
+    {
+        BootToHome();
+        try
+        {
+            Manager.Client.Towers[0] = Rifle(5000, 5000);
+            Manager.Client.Towers[1] = Rifle(12000, 5000);   // outside the base
+            EnterMainBase();
+
+            Assert.True(Manager.DefendTowers[0].gameObject.activeInHierarchy);
+            Assert.Equal(new Vector3(0f, 0f, 0f), Manager.DefendTowers[0].transform.position);
+            Assert.False(Manager.DefendTowers[1].gameObject.activeInHierarchy);
+            Assert.Equal(ClientBuildingExtraFlags.Repairing, Manager.Client.Towers[1].ExtraFlags);
+            Assert.True(TestGame.RunUntil(() => ServerAccount().Towers[1].ExtraFlags == ClientBuildingExtraFlags.Repairing, 5));
+        }
+        finally
+        {
+            TestGame.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheHeadquartersShowsTheSoldiersAndATapOpensOne()
+    {
+        BootToHome();
+        try
+        {
+            Assert.True(TestGame.RunUntil(() => TouchPad.Tap("btnHeadQuarter"), 5));
+            Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.HeadQuarter), 5));
+            GUISouleBotOverlayEffect[] overlays = UnityEngine.Object.FindObjectsOfType<GUISouleBotOverlayEffect>();
+            Assert.True(TestGame.RunUntil(() => Array.Exists(overlays, o => o.MyBot == SouleManager.Me.Player && o.lblPlyrName.gameObject.activeSelf
+                && o.lblPlyrName.text == GUIControl.Me.lblPlayerName.text), 5));
+            foreach (SouleBot bot in SouleManager.Me.SouleBots)   // each soldier locked, ready to buy or ready
+                Assert.True(Array.Exists(overlays, o => o.MyBot == bot && o.gameObject.activeSelf && (o.icnLock.gameObject.activeSelf || o.lblReady.gameObject.activeSelf)));
+
+            TestGame.Tap("Soule Bot 1");
+            Assert.True(SouleManager.Me.SouleBots[0].IsSelected);
+            Assert.Equal(GUIControl.SUBSECTION.BotEquipments, GUIControl.CurrentSubSection.SubSection);
+            TestGame.Tap("Soule Player");
+            Assert.False(SouleManager.Me.SouleBots[0].IsSelected);
+            Assert.Equal(GUIControl.SUBSECTION.PlayerEquipments, GUIControl.CurrentSubSection.SubSection);
+        }
+        finally
+        {
+            TestGame.Stop();
+        }
+    }
+
+    [Fact]
+    public void EditingTheLayoutPlacesATowerFromTheInventory()
+    {
+        BootToHome();
+        try
+        {
+            Manager.Client.Towers[2] = Rifle(0, 0);
+            Manager.Client.Towers[2].ExtraFlags = ClientBuildingExtraFlags.Repairing;
+            Assert.True(TestGame.RunUntil(() => TouchPad.Tap("btnEditLayout"), 5));
+            Assert.True(TestGame.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<GUIInventoryItem>(),
+                item => item.TowerID == ClientTowerID.Rifle && item.gameObject.activeInHierarchy), 5));
+            TestGame.Tap("btnItem");   // the inventory's one rifle
+            DefendTower tower = Manager.DefendTowers[2];
+            Assert.True(tower.gameObject.activeInHierarchy && tower.IsSelected);
+            Assert.Equal(0, (byte)Manager.Client.Towers[2].ExtraFlags);
+            Assert.True(tower.IsPositionCorrect);
+
+            // dragged 10 m along x and dropped
+            tower.IsMoving = true;
+            tower.transform.position = new Vector3(10f, 0f, 20f);
+            TestGame.RunUntil(() => !tower.IsMoving, 1);
+            ClientBuildingPos expected = Grid(6000, 0, 7000);
+            Assert.Equal(expected, Manager.Client.Towers[2].Position);
+            Assert.True(TestGame.RunUntil(() => ServerAccount().Towers[2].Position.Equals(expected) && ServerAccount().Towers[2].ExtraFlags == 0, 5));
+        }
+        finally
+        {
+            TestGame.Stop();
+        }
+    }
+
+    static void SwitchRegion(int regionID)
+    {
+        Assert.True(TestGame.RunUntil(() => TouchPad.Tap("btnRegions"), 5));
+        Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.Regions), 5));
+        GUIRegionsScrollItem item = null;
+        Assert.True(TestGame.RunUntil(() => (item = Array.Find(UnityEngine.Object.FindObjectsOfType<GUIRegionsScrollItem>(), i => i.RegionID == regionID)) != null, 5));
+        item.btnRegionScrollItem_Clicked();
+        GUIControl.Me.Regions.btnActive_Clicked();
+        Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.LoadMainBase), 5));
+        Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.Home), 30));
+    }
+
+    [Fact]
+    public void SwitchingRegionsKeepsEachRegionsLayout()
+    {
+        BootToHome();
+        try
+        {
+            ServerAccount().Regions[1].Condition = ClientItemCondition.Ready;   // region 2 discovered
+            Manager.Client.Regions[1].Condition = ClientItemCondition.Ready;
+            Manager.Client.Towers[0] = Rifle(5000, 5000);
+            Manager.Client.Towers[0].Rotation = 10;
+
+            SwitchRegion(2);
+            Assert.Equal(2, Manager.Client.RegionID);
+            Assert.Equal("5000#0#5000#10#0", Soomla.KeyValueStorage.GetValue("t#1#0"));
+            Assert.False(Manager.DefendTowers[0].gameObject.activeInHierarchy);
+            Assert.True(TestGame.RunUntil(() => ServerAccount().RegionID == 2 && ServerAccount().Towers[0].ExtraFlags == ClientBuildingExtraFlags.Repairing, 5));
+
+            SwitchRegion(1);
+            Assert.Equal(1, Manager.Client.RegionID);
+            Assert.True(Manager.DefendTowers[0].gameObject.activeInHierarchy);
+            Assert.Equal(new Vector3(0f, 0f, 0f), Manager.DefendTowers[0].transform.position);
+            Assert.Equal(0, (byte)Manager.Client.Towers[0].ExtraFlags);
+            Assert.True(TestGame.RunUntil(() => ServerAccount().RegionID == 1 && ServerAccount().Towers[0].ExtraFlags == 0, 5));
+        }
+        finally
+        {
+            TestGame.Stop();
+        }
+    }
+
     // A 100 m base from (-50, -50) with heights 0..10, three towers and the bomb and the safe, no scene or server.
     static void BareBase()
     {
@@ -55,7 +226,7 @@ public class BaseTests
 
         GameObject overlay = new GameObject("Overlay");
         overlay.SetActive(false);
-        overlay.AddComponent<GUISpecialTowerOverlayEffect>();
+        overlay.AddComponent<GUISpecialTowerOverlayEffect>().Arrows = new GameObject("Arrows");
         Manager.SpecialTowers = new SpecialTower[2];
         for (int i = 0; i < Manager.SpecialTowers.Length; i++)
         {
@@ -122,3 +293,4 @@ public class BaseTests
         Assert.True(bomb.IsPositionCorrect);
     }
 }
+

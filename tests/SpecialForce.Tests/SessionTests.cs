@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using ServerClientCommon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -63,10 +65,13 @@ public class SessionJobTests
     }
 
     [Fact]
-    public void AStoppedServerGetsResendsThenTheNoConnectionMessage()
+    public void WithoutAnswerARequestIsResentThenTheNoConnectionMessageShows()
     {
         Boot();
-        TestGame.Stop();
+        UdpClient noServer = new UdpClient();
+        noServer.Connect(IPAddress.Loopback, 9); // nothing listens there
+        Manager.Session = new GameSession(noServer, 100);
+        Manager.Session.Open(Manager.Client, 1);
         Manager.Session.SendRequest_Ping();
         bool slowShown = false;
         Assert.True(TestGame.RunUntil(() => (slowShown |= GUIControl.Me.ConnectionStat.gameObject.activeInHierarchy) && !Manager.Session.Active, 120));

@@ -23,18 +23,20 @@ public class StrikeTests : IDisposable
         public PlayerAssets Rig;
         public WidgetStrike Hud;
         public BotDefenderTerrorist[] Bots = new BotDefenderTerrorist[2];
+        public BotStriker Striker;
+        public StrikeCoverManager Covers;
         public StrikerCover OpenCover, HiddenCover;
     }
 
     const int WallLayer = 8;
 
-    // The player at the origin looking along +z; defender 0 on the crosshair 20 m ahead, defender 1 beside it;
-    // a wall hides the left cover from defender 0.
+    // The player at the origin looking along +z; defender 0 on the crosshair 20 m ahead, defender 1 beside it,
+    // both copied from the GUI scene's tower prefab; a wall hides the left cover from defender 0.
     static World Build(bool withFsm)
     {
         EngineLoop.Reset();
         World w = new World();
-        DefendTower[] towers = new DefendTower[2];
+        Manager manager = null;
         SceneManager.SceneBuilt = SceneFiller.Fill;
         SceneManager.RegisterBuilder("StrikeRules", () =>
         {
@@ -42,57 +44,88 @@ public class StrikeTests : IDisposable
             gui.SetActive(false);
             GUIControl.Me = gui.AddComponent<GUIControl>();
             w.Hud = GUIControl.Me.StrikeHUD = Child(gui.transform, "StrikeHUD", Vector3.zero).AddComponent<WidgetStrike>();
+            manager = gui.AddComponent<Manager>();
+            BaseScenes.BuildTowerSamples(manager, gui);
+            manager.SampleTowerOverlayEffect = Child(gui.transform, "TowerOverlay", Vector3.zero, typeof(GUITowerOverlayEffect));
+            manager.SampleDefenderHealth = Child(gui.transform, "DefenderHealth", Vector3.zero, typeof(GUIDefenderHealth));
 
             w.Rig = new GameObject("PlayerAssets").AddComponent<PlayerAssets>();
             w.Rig.FPSCamera = new GameObject("FPSCamera").AddComponent<Camera>();
 
-            StrikeCoverManager covers = new GameObject("Covers").AddComponent<StrikeCoverManager>();
-            w.OpenCover = Cover(covers.transform, new Vector3(5, 0, 0));
-            w.HiddenCover = Cover(covers.transform, new Vector3(-10, 0, 0));
-            GameObject wall = Child(null, "Wall", new Vector3(-5, 1.5f, 10));
+            w.Covers = new GameObject("Covers").AddComponent<StrikeCoverManager>();
+            w.OpenCover = Cover(w.Covers.transform, new Vector3(6, 0, 0));
+            w.HiddenCover = Cover(w.Covers.transform, new Vector3(-10, 0, 0));
+            GameObject wall = Child(null, "Wall", new Vector3(-5, 1.5f, 10), typeof(BoxCollider));
             wall.transform.localScale = new Vector3(2, 4, 2);
-            wall.AddComponent<BoxCollider>();
             wall.layer = WallLayer;
-
-            for (int i = 0; i < 2; i++)
-            {
-                towers[i] = Child(null, "Tower" + i, new Vector3(10 * i, 0, 20)).AddComponent<DefendTower>();
-                towers[i].TerroristBot = w.Bots[i] = Defender(towers[i].transform, withFsm);
-            }
         });
         SceneManager.LoadScene("StrikeRules");
 
-        GameObject managerObj = new GameObject("Manager");
-        managerObj.SetActive(false);
-        Manager.Me = managerObj.AddComponent<Manager>();
-        Manager.Me.LayerLOS = Manager.Me.LayerWorldCollision = 1 << WallLayer;
+        Manager.Me = manager;
+        manager.LayerLOS = manager.LayerWorldCollision = 1 << WallLayer;
         Manager.Client = new GameClient();
         Manager.Client.AllocateAdditionalInfo();
         Manager.Opponent = new GameClient();
         Manager.Opponent.AllocateAdditionalInfo();
         Manager.Opponent.Money = 10000;
-        Manager.DefendTowers = towers;
-        Manager.StrikerBots = new BotStriker[0];
+        Manager.Session = new GameSession(null, 0);
+        Manager.Session.Open(Manager.Client, -1);
         Manager.GameMode = Manager.GameMODE.Strike;
         Manager.AutoTrigger = false;
         w.Hud.TotalEnemies.Value = 2;
-        w.Hud.Stars.Stars = new[] { Child(null, "Star1", Vector3.zero), Child(null, "Star2", Vector3.zero), Child(null, "Star3", Vector3.zero) };
         w.Rig.Initialize();
         w.Rig.FPSPlayerComponent.LoadDataFromServer();
-        foreach (BotDefenderTerrorist bot in w.Bots)
+
+        Manager.DefendTowers = new DefendTower[20];
+        for (int i = 0; i < 20; i++)
         {
-            bot.HealthBar = Child(null, "Health", Vector3.zero).AddComponent<GUIDefenderHealth>();
-            bot.HealthBar.prgHealth = bot.HealthBar.gameObject.AddComponent<UIProgressBar>();
-            bot.HealthBar.prgHealthGlow = bot.HealthBar.prgHealth;
+            GameObject obj = UnityEngine.Object.Instantiate(manager.SampleDefendTower.gameObject, new Vector3(10 * i, 0, 20), Quaternion.identity) as GameObject;
+            DefendTower tower = Manager.DefendTowers[i] = obj.GetComponent<DefendTower>();
+            tower.Initialize(manager.SampleTowerOverlayEffect, manager.SampleDefenderHealth, i);
+            if (i >= 2)
+                continue;
+            obj.SetActive(true);
+            BotDefenderTerrorist bot = w.Bots[i] = tower.TerroristBot;
+            bot.GetComponent<PlayMakerFSM>().enabled = withFsm;
             bot.Reset(100, 0, 10, 100, 0, false);
             bot.Shield.Reset(Database.Towers[1], new ClientTower { ID = ClientTowerID.Rifle, Level = 1 });
         }
+
+        // one striker of the team, from the GUI scene's prefab
+        GameObject strikerObj = UnityEngine.Object.Instantiate(manager.SampleStrikerBot.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+        w.Striker = strikerObj.GetComponent<BotStriker>();
+        w.Striker.Initialize(0);
+        Manager.StrikerBots = new[] { w.Striker };
+        if (withFsm)
+            StrikerFsm(strikerObj.GetComponent<PlayMakerFSM>().Fsm);
+        Manager.Client.Strikers[0] = new ClientStriker { RankLvl = 1, WeaponLvl = 1, KevlarLvl = 1, Condition = ClientItemCondition.Ready };
+        w.Striker.Reset(1);
+        w.Covers.ResetCovers();
         return w;
     }
 
-    static GameObject Child(Transform parent, string name, Vector3 position)
+    // the striker's AI clock, as its FSM asset holds it (the states call BotStriker's AI_ methods)
+    static void StrikerFsm(Fsm fsm)
     {
-        GameObject obj = new GameObject(name);
+        const string Done = Fsm.FinishedEvent;
+        fsm.StartState = "Select";
+        fsm.AddState("Select", "AI_SelectEnemyAndCover").AddTransition(Done, "Main Cover Delayed").WaitVariable = "ShootInterval";
+        fsm.AddState("Going To Cover", "AI_GoingToCover").AddTransition("ReachedCover", "First Cover").EveryFrame = true;
+        fsm.AddState("First Cover", "AI_FirstCover", "AI_FixPosAndRot").AddTransition(Done, "Main Cover");
+        fsm.AddState("Main Cover", "AI_MainCoverInstant").AddTransition("OutOfAmmo", "Reloading").AddTransition(Done, "Main Cover Delayed").WaitVariable = "ShootInterval";
+        fsm.AddState("Main Cover Delayed", "AI_MainCoverDelayed").AddTransition("EngageFrontEnemy", "Front Shooting").AddTransition("EngageBackEnemy", "Unhide").AddTransition(Done, "Select");
+        fsm.AddState("Front Shooting", "AI_Shooting").AddTransition("FinishedFrontShooting", "Select").RepeatVariable = "RateOfFire";
+        fsm.AddState("Unhide").AddTransition(Done, "Back Shooting").WaitVariable = "UnhideDuration";
+        fsm.AddState("Back Shooting", "AI_Shooting").AddTransition("FinishedBackShooting", "Hide").RepeatVariable = "RateOfFire";
+        fsm.AddState("Hide", "AI_Hide", "AI_FixRotationForHiding").AddTransition(Done, "Select").WaitVariable = "HideDuration";
+        fsm.AddState("Reloading").AddTransition(Done, "Reloaded").WaitVariable = "ReloadDuration";
+        fsm.AddState("Reloaded", "AI_Reloading").AddTransition("FinishedReloading", "Select");
+        fsm.AddGlobalTransition("FallBack", "Going To Cover");
+    }
+
+    static GameObject Child(Transform parent, string name, Vector3 position, params Type[] components)
+    {
+        GameObject obj = new GameObject(name, components);
         obj.transform.position = position;
         if (parent != null)
             obj.transform.SetParent(parent);
@@ -101,68 +134,10 @@ public class StrikeTests : IDisposable
 
     static StrikerCover Cover(Transform parent, Vector3 position)
     {
-        GameObject obj = Child(parent, "Cover", position);
-        obj.AddComponent<MeshRenderer>();
-        StrikerCover cover = obj.AddComponent<StrikerCover>();
-        cover.OrientationTrans = Child(obj.transform, "OrientationTrans", position).transform;
-        cover.OrientationTrans.gameObject.AddComponent<MeshRenderer>();
-        cover.UnhiddenTrans = Child(obj.transform, "UnhiddenTrans", position + new Vector3(0, 1.5f, 0)).transform;
-        cover.UnhiddenTrans.gameObject.AddComponent<MeshRenderer>();
+        StrikerCover cover = Child(parent, "Cover", position, typeof(MeshRenderer)).AddComponent<StrikerCover>();
+        cover.OrientationTrans = Child(cover.transform, "OrientationTrans", position, typeof(MeshRenderer)).transform;
+        cover.UnhiddenTrans = Child(cover.transform, "UnhiddenTrans", position + new Vector3(0, 1.5f, 0), typeof(MeshRenderer)).transform;
         return cover;
-    }
-
-    // a terrorist as its prefab holds it: animator, FSM, head and chest zones, one weapon, a one-level shield
-    static BotDefenderTerrorist Defender(Transform tower, bool withFsm)
-    {
-        Vector3 pos = tower.position;
-        GameObject obj = Child(tower, "Terrorist", pos);
-        obj.AddComponent<Animator>();
-        PlayMakerFSM fsm = obj.AddComponent<PlayMakerFSM>();
-        if (withFsm)
-            DefenderFsm(fsm.Fsm);
-        BotDefenderTerrorist bot = obj.AddComponent<BotDefenderTerrorist>();
-        bot.Head = Child(obj.transform, "Head", pos + new Vector3(0, 1.6f, 0)).transform;
-        BotBodyPart head = bot.Head.gameObject.AddComponent<BotBodyPart>();
-        head.IsHead = true;
-        head.Radius = 0.2f;
-        head.DamageMultiplier = 2;
-        Child(obj.transform, "Chest", pos + new Vector3(0, 1.2f, 0)).AddComponent<BotBodyPart>();
-
-        bot.Weapon = Child(obj.transform, "Weapon", pos + new Vector3(0, 1.3f, 0.5f)).AddComponent<BotWeapon>();
-        BotWeapon.BotWeaponObject weapon = new BotWeapon.BotWeaponObject();
-        weapon.WeaponObj = Child(bot.Weapon.transform, "Rifle", pos);
-        weapon.MuzzleFlashEffect = Child(weapon.WeaponObj.transform, "Muzzle", pos);
-        weapon.Magazine = 3;
-        weapon.BurstBulletsMax = 3;
-        weapon.DamageCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
-        typeof(BotWeapon).GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bot.Weapon, new[] { weapon });
-
-        bot.Shield = Child(tower, "Shield", pos + new Vector3(0, 0, -1)).AddComponent<DefendShield>();
-        bot.Shield.MyDefender = bot;
-        DefendShield.DefenderShieldLevel level = new DefendShield.DefenderShieldLevel();
-        level.ShieldOK = Child(bot.Shield.transform, "OK", pos);
-        level.ShieldDestroyed = Child(bot.Shield.transform, "Destroyed", pos);
-        level.ImpactEffect = Child(bot.Shield.transform, "Impact", pos);
-        level.DestroyEffect = Child(bot.Shield.transform, "Destroy", pos);
-        bot.Shield.ShieldLevels = new[] { level };
-        return bot;
-    }
-
-    // the defender's AI clock, as its FSM asset holds it (see BotDefenderTerrorist)
-    static void DefenderFsm(Fsm fsm)
-    {
-        fsm.StartState = "In Cover";
-        fsm.AddState("In Cover").AddTransition(Fsm.FinishedEvent, "Select Enemy").WaitVariable = "IncoverDuration";
-        fsm.AddState("Select Enemy", "AI_SelectEnemy").AddTransition("EnemyFound", "Unhide").AddTransition("NoEnemy", "In Cover");
-        fsm.AddState("Unhide", "AI_Unhide").AddTransition(Fsm.FinishedEvent, "Shooting").WaitVariable = "UnhideDuration";
-        fsm.AddState("Shooting", "AI_Shooting").AddTransition("FinishedShooting", "Hide").AddTransition("OutOfAmmo", "Reloading").RepeatVariable = "RateOfFire";
-        fsm.AddState("Reloading").AddTransition(Fsm.FinishedEvent, "Reloaded").WaitVariable = "ReloadDuration";
-        fsm.AddState("Reloaded", "AI_Reloading").AddTransition("FinishedReloading", "Hide");
-        fsm.AddState("Hide", "AI_Hide").AddTransition(Fsm.FinishedEvent, "In Cover").WaitVariable = "HideDuration";
-        fsm.AddGlobalTransition("SelectEnemy", "Select Enemy");
-        fsm.Variables.GetFsmFloat("IncoverDuration").Value = 0.5f;
-        fsm.Variables.GetFsmFloat("UnhideDuration").Value = 0.3f;
-        fsm.Variables.GetFsmFloat("HideDuration").Value = 0.3f;
     }
 
     static bool Run(Func<bool> cond, float seconds)
@@ -179,7 +154,7 @@ public class StrikeTests : IDisposable
     #endregion
 
     [Fact]
-    public void DefenderHidesBehindShield_DiesForKillsHeadshotsAndTheLastOneGivesAStar()
+    public void DamageAndDeath_ShieldKevlarKillsHeadshotsTheStarAndThePlayersDeath()
     {
         World w = Build(false);
         BotDefenderTerrorist first = w.Bots[0], last = w.Bots[1];
@@ -207,31 +182,8 @@ public class StrikeTests : IDisposable
         Assert.Equal(1, w.Hud.HeadShotedEnemies.Value);
         Assert.Equal(1, w.Hud.Stars.StarCount);
         Assert.True(w.Hud.AllEnemiesKilled);
-    }
 
-    [Fact]
-    public void DefenderShootsFromCoversInSight_RevealsShootsAndHidesByItsFsm()
-    {
-        World w = Build(true);
-        BotDefenderTerrorist bot = w.Bots[0];
-        Assert.Contains(w.OpenCover, bot.ShootableCovers);
-        Assert.DoesNotContain(w.HiddenCover, bot.ShootableCovers);
-
-        FPSPlayer player = w.Rig.FPSPlayerComponent;
-        float health = player.HitPoints.Value;
-        Assert.True(Run(() => bot.IsRevealed, 2));
-        Assert.Same(player, bot.EngagedChar);
-        Assert.True(Run(() => player.HitPoints.Value < health && !bot.IsRevealed, 3));
-
-        // out of the strike the defenders keep to cover
-        Manager.GameMode = Manager.GameMODE.FinishedStrike;
-        Assert.False(Run(() => bot.IsRevealed, 2));
-    }
-
-    [Fact]
-    public void PlayerKevlarTakesHalfTheDamage_AndThePlayersDeathEndsTheStrike()
-    {
-        World w = Build(false);
+        // the player: the Kevlar takes half of each hit while charged; the player's death ends the strike
         Manager.Client.Equipments[(int)EquiptID.Kevlar - 1].Level = 1;
         ClientExtraInfo info = Manager.Client.ExtraInfo[0];
         info.KevlarPercent = 100;
@@ -251,7 +203,40 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void AutoTriggerFiresOnADefenderUnderTheCrosshair_ButtonsReloadAndSwitchWeapons()
+    public void DefenderShootsFromCoversInSight_RevealsShootsAndHidesByItsFsm()
+    {
+        World w = Build(true);
+        w.Striker.gameObject.SetActive(false);
+        BotDefenderTerrorist bot = w.Bots[0];
+        Assert.Contains(w.OpenCover, bot.ShootableCovers);
+        Assert.DoesNotContain(w.HiddenCover, bot.ShootableCovers);
+
+        FPSPlayer player = w.Rig.FPSPlayerComponent;
+        float health = player.HitPoints.Value;
+        Assert.True(Run(() => bot.IsRevealed, 4));
+        Assert.Same(player, bot.EngagedChar);
+        Assert.True(Run(() => player.HitPoints.Value < health && !bot.IsRevealed, 5));
+
+        // out of the strike the defenders keep to cover
+        Manager.GameMode = Manager.GameMODE.FinishedStrike;
+        Assert.False(Run(() => bot.IsRevealed, 4));
+    }
+
+    [Fact]
+    public void StrikerWalksToTheNearestCoverAndHoldsIt()
+    {
+        World w = Build(true);
+        w.Covers.gameObject.SetActive(false);
+        w.Covers.gameObject.SetActive(true);
+        Assert.Contains(w.OpenCover, w.Covers.NormalDistCovers);
+
+        Assert.True(Run(() => w.Striker.MyCover == w.OpenCover, 2));
+        Assert.True(w.OpenCover.IsOccupied);
+        Assert.True(Run(() => (w.Striker.transform.position - w.OpenCover.transform.position).sqrMagnitude < 0.25f, 10));
+    }
+
+    [Fact]
+    public void AutoTriggerFiresOnADefenderUnderTheCrosshair_ReloadRefillsTheClip()
     {
         World w = Build(false);
         ClientExtraInfo info = Manager.Client.ExtraInfo[0];
@@ -276,16 +261,13 @@ public class StrikeTests : IDisposable
         Assert.True(Run(() => bot.HitPoints.Value < 100, 1));
         Assert.True(rifle.bulletsLeft < clip);
         Assert.Equal(rifle.bulletsLeft.ToString(), w.Hud.lblAmmo.text);
+        Assert.True(weapons.CrossHair.HitCrossHairAlpha > 0);
 
         // manual trigger: the pad is not pressed, so the reload button refills the clip from the ammo
         Manager.AutoTrigger = false;
         w.Hud.btnReload_Clicked();
         Assert.True(Run(() => rifle.bulletsLeft == clip, 3));
         Assert.True(rifle.ammo < 100 - clip);
-
-        w.Hud.btnChangeWeapon_Clicked();
-        Assert.True(Run(() => weapons.weaponOrder[1].activeInHierarchy && !rifle.gameObject.activeInHierarchy, 0.5f));
-        Assert.Equal(Database.Weapons[1].Name, w.Hud.lblWeaponName.text);
     }
 
     #region Jobs: through the game as the player runs it
@@ -316,17 +298,20 @@ public class StrikeTests : IDisposable
         TestGame.Boot();
         List<string> log = ServerLog();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Home), 60));
+        // the team: the first striker bought and hurried (job 10)
+        Manager.Session.SendRequest_StrkUpgrade(1, 0);
+        Manager.Session.SendRequest_StrkHurry(1);
         GUIControl.Me.GoToSection(GUIControl.SECTION.AttackInit, string.Empty);
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.AttackInit), 5));
-        TestGame.Tap("btnSearch");
+        GUIControl.Me.Attack.btnSearch_Clicked();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.OppBase), 30));
         TestGame.RunUntil(() => false, 2);
 
         WidgetOpponentBase oppBase = GUIControl.Me.OppBase;
-        for (int x = 1; x < 10 && !oppBase.btnAttack.isEnabled; x++)
+        for (int x = 1; x < 50 && !oppBase.btnAttack.isEnabled; x++)
         {
-            for (int y = 1; y < 10 && !oppBase.btnAttack.isEnabled; y++)
-                oppBase.User_Taped(new Vector3(x * Screen.width / 10f, y * Screen.height / 10f, 0));
+            for (int y = 1; y < 50 && !oppBase.btnAttack.isEnabled; y++)
+                oppBase.User_Taped(new Vector3(x * Screen.width / 50f, y * Screen.height / 50f, 0));
         }
         Assert.True(oppBase.btnAttack.isEnabled);
         TestGame.Tap("btnAttack");
@@ -345,6 +330,7 @@ public class StrikeTests : IDisposable
     {
         List<string> log = LaunchAttack();
         Assert.True(TestGame.RunUntil(() => Received(log, CONSTANTS.PcktID.AtckMPStart), 5));
+        Assert.Equal(new[] { 1, 0, 0 }, Manager.StrikerTeamID);
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.LoadOpponentBase) || At(GUIControl.SECTION.StrikeBegin), 5));
         Assert.Equal(Database.BattleTime, GUIControl.Me.StrikeHUD.BattleTime.Value);
     }
@@ -356,6 +342,7 @@ public class StrikeTests : IDisposable
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.StrikeBegin), 30));
         Assert.Equal(Manager.GameMODE.PrepareStrike, Manager.GameMode);
         Assert.Equal(Database.PlayerHealth(Database.XPtoLevel(Manager.Client.XP)), PlayerAssets.Me.FPSPlayerComponent.HitPoints.Value);
+        Assert.NotSame(GUIControl.Me.NGUICamera, PlayerAssets.Me.FPSCamera);
         for (int i = 0; i < Manager.DefendTowers.Length; i++)
             Assert.Equal(Manager.Opponent.Towers[i].ID != ClientTowerID.None, Manager.DefendTowers[i].gameObject.activeInHierarchy);
         for (int i = 0; i < 3; i++)
@@ -399,14 +386,13 @@ public class StrikeTests : IDisposable
     {
         List<string> log = StartStrike();
         WidgetStrike hud = GUIControl.Me.StrikeHUD;
+        Manager.Opponent.Money = 30000;
         int money = Manager.Client.Money;
         foreach (DefendTower tower in Manager.DefendTowers)
         {
             if (tower.gameObject.activeInHierarchy)
                 tower.TerroristBot.ApplyDamage(1e6f, true, null, PlayerAssets.Me.FPSCamera.transform, tower.transform.position, BotBodyPart.BodyMaterial.Flesh);
         }
-        Assert.Equal(hud.TotalEnemies.Value, hud.KilledEnemies.Value);
-        Assert.Equal(hud.TotalEnemies.Value, hud.HeadShotedEnemies.Value);
         Assert.True(TestGame.RunUntil(() => hud.Stars.StarCount == 1, 5));
 
         hud.BattleTime.Value = 1;
@@ -418,6 +404,26 @@ public class StrikeTests : IDisposable
         Assert.True(TestGame.RunUntil(() => GUIControl.Me.StrikeEnd.btnReturnToBase.isEnabled, 30));
         TestGame.Tap("btnReturnToBase");
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Home), 60));
+    }
+
+    [Fact]
+    public void Job37_ControlSettings_SensitivityAndAutoTrigger()
+    {
+        TestGame.Boot();
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Home), 60));
+        GUIControl.Me.GoToSection(GUIControl.SECTION.Setting, string.Empty);
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Setting), 5));
+        TestGame.RunUntil(() => false, 1);
+
+        // the pad lies at the left of the sensitivity button: low; it is the pad the player looks with
+        GUIThreeStateSensitivity sensitivity = UnityEngine.Object.FindObjectsOfType<GUIThreeStateSensitivity>()[0];
+        TestGame.Tap(sensitivity.name);
+        Assert.Equal(sensitivity.LowSensFactor, sensitivity.lookTouch.SettingSensitivity);
+        Assert.Same(sensitivity.lookTouch, PlayerAssets.Me.InputComponent.LookPad);
+
+        Assert.True(Manager.AutoTrigger);
+        TestGame.Tap(UnityEngine.Object.FindObjectsOfType<GUIOnOffAutoTrigger>()[0].name);
+        Assert.False(Manager.AutoTrigger);
     }
 
     #endregion

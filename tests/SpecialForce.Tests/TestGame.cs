@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+
+// The engine's state is global: tests that run it must not run side by side.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 // Runs the game as the player does (its scene builders, the frame loop, the touch pad) with the server stand-in in-process.
 public static class TestGame
@@ -14,10 +19,60 @@ public static class TestGame
         Stop();
         EngineLoop.Reset();
         PlayerPrefs.DeleteAll();
+        RestoreStatics();
         server = new GameServer.Server(11000);
         server.Start();
         Scenes.RegisterAll();
         SceneManager.LoadScene("Loading");
+    }
+
+    static readonly Dictionary<FieldInfo, object> statics = new Dictionary<FieldInfo, object>();
+
+    // The game's statics as a new process has them: taken when the test assembly loads, before any test ran.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void TakeStatics()
+    {
+        // the tests' PlayerPrefs live in a folder of their own, not in the player's
+        string prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SpecialForce.Tests");
+        System.IO.Directory.CreateDirectory(prefs);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", prefs);
+        foreach (FieldInfo f in GameStatics())
+        {
+            try
+            {
+                statics[f] = Copy(f.GetValue(null));
+            }
+            catch (TypeInitializationException)
+            {
+                // a type that cannot start outside a test keeps what it has
+            }
+        }
+    }
+
+    static void RestoreStatics()
+    {
+        foreach (KeyValuePair<FieldInfo, object> s in statics)
+            s.Key.SetValue(null, Copy(s.Value));
+    }
+
+    static IEnumerable<FieldInfo> GameStatics()
+    {
+        foreach (Type type in typeof(Manager).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+                continue;
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                    yield return f;
+            }
+        }
+    }
+
+    static object Copy(object value)
+    {
+        Array array = value as Array;
+        return array != null ? array.Clone() : value;
     }
 
     // Runs frames of 1/30 s until cond holds or the game time is up; sleeps a little each frame so UDP answers arrive.
@@ -29,7 +84,7 @@ public static class TestGame
             if (cond())
                 return true;
             EngineLoop.Frame(1f / 30);
-            Thread.Sleep(1);
+            Thread.Sleep(2);
         }
         return cond();
     }

@@ -20,6 +20,9 @@ public class InputControl : MonoBehaviour
 
     void Update()
     {
+        if (Manager.GameMode != Manager.GameMODE.Strike && Manager.GameMode != Manager.GameMODE.PrepareStrike)
+            return;
+
         lookX = LookPad.AxisX;
         lookY = LookPad.AxisY;
 

@@ -5,6 +5,7 @@ using UnityEngine;
 public class PlayerWeapons : MonoBehaviour
 {
     public WeaponBehavior SampleWeapon;
+    public GUICrossHair CrossHair;
 
     internal GameObject[] weaponOrder;
     internal int currentWeapon;

@@ -76,7 +76,8 @@ public class WeaponBehavior : MonoBehaviour
     }
 
     /// <summary>
-    /// One shot along the crosshair: it hits the defender part it is on (an empty clip reloads instead).
+    /// One shot along the crosshair: it hits the defender part it is on, and the crosshair flashes the hit or the kill
+    /// (an empty clip reloads instead).
     /// </summary>
     void Fire()
     {
@@ -98,5 +99,10 @@ public class WeaponBehavior : MonoBehaviour
         Transform camera = PlayerAssets.Me.FPSCamera.transform;
         defender.TakeHit(damage * part.DamageMultiplier, part.IsHead, PlayerAssets.Me.FPSPlayerComponent, camera,
             camera.position + camera.forward * distance);
+
+        GUICrossHair crossHair = PlayerAssets.Me.WeaponsComponent.CrossHair;
+        crossHair.HitCrossHairAlpha = 1;
+        if (defender.IsDead)
+            crossHair.KillCrossHairAlpha = 1;
     }
 }
