@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using HutongGames.PlayMaker;
 using UnityEngine;
@@ -96,22 +98,10 @@ public static class BaseScenes
         Part(botObj, "Chest", new Vector3(0f, 1.2f, 0f)).AddComponent<BotBodyPart>();
         bot.Weapon = Part(botObj, "Weapon", new Vector3(0f, 1.3f, 0.5f)).AddComponent<BotWeapon>();
         // rifle, shotgun, pistol, sniper, machine gun: seconds between shots and reach
-        float[] rateOfFire = { 0.25f, 0.8f, 0.5f, 1.5f, 0.12f };
-        float[] range = { 60f, 25f, 40f, 150f, 60f };
-        BotWeapon.BotWeaponObject[] weapons = new BotWeapon.BotWeaponObject[types];
+        string[] names = new string[types];
         for (int i = 0; i < types; i++)
-        {
-            weapons[i] = new BotWeapon.BotWeaponObject();
-            weapons[i].Name = ServerClientCommon.Database.Towers[i + 1].Name;
-            weapons[i].RateOfFire = rateOfFire[i % rateOfFire.Length];
-            weapons[i].Range = range[i % range.Length];
-            weapons[i].BurstBulletsMax = 4;
-            weapons[i].ReloadDuration = 2f;
-            weapons[i].WeaponObj = Part(bot.Weapon.gameObject, "Weapon " + (i + 1), Vector3.zero);
-            weapons[i].MuzzleFlashEffect = Part(weapons[i].WeaponObj, "Muzzle", new Vector3(0f, 0f, 0.6f));
-            weapons[i].DamageCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0.3f));
-        }
-        typeof(BotWeapon).GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bot.Weapon, weapons);
+            names[i] = ServerClientCommon.Database.Towers[i + 1].Name;
+        Arm(bot.Weapon, names, new float[] { 0.25f, 0.8f, 0.5f, 1.5f, 0.12f }, new float[] { 60f, 25f, 40f, 150f, 60f });
 
         GameObject shieldObj = Part(towerObj, "Shield", new Vector3(0f, 0f, 1f));
         DefendShield shield = shieldObj.AddComponent<DefendShield>();
@@ -133,6 +123,96 @@ public static class BaseScenes
         GameObject specialObj = new GameObject("SampleSpecialTower");
         specialObj.transform.SetParent(parent.transform);
         manager.SampleSpecialTower = specialObj.AddComponent<SpecialTower>();
+    }
+
+    // The GUI scene's striker prefab that Manager copies into the strike team (under StrikeTeamParent, which is shown
+    // in a strike): animator, AI clock, agent, a skin and a weapon per striker bot, spine bones, head and chest hit zones.
+    public static void BuildStrikerSample(Manager manager, GameObject parent)
+    {
+        GameObject team = new GameObject("StrikeTeam");
+        team.transform.SetParent(parent.transform);
+        manager.StrikeTeamParent = team;
+
+        GameObject botObj = Part(team, "SampleStrikerBot", Vector3.zero);
+        botObj.AddComponent<Animator>();
+        StrikerFsm(botObj.AddComponent<PlayMakerFSM>().Fsm);
+        botObj.AddComponent<NavMeshAgent>();
+        BotStriker bot = botObj.AddComponent<BotStriker>();
+        manager.SampleStrikerBot = bot;
+        Part(botObj, "HelperWalkForward", Vector3.zero);
+        int types = ServerClientCommon.Database.StrikerBots.Length - 1;
+        bot.Skins = new GameObject[types];
+        string[] names = new string[types];
+        for (int i = 0; i < types; i++)
+        {
+            bot.Skins[i] = Part(botObj, "Skin " + (i + 1), Vector3.zero);
+            names[i] = ServerClientCommon.Database.StrikerBots[i + 1].BotName;
+        }
+        GameObject mainSpine = Part(botObj, "MainSpine", new Vector3(0f, 1f, 0f));
+        bot.MainSpine = mainSpine.transform;
+        bot.Spine = Part(mainSpine, "Spine", new Vector3(0f, 0.3f, 0f)).transform;
+        GameObject head = Part(botObj, "Head", new Vector3(0f, 1.6f, 0f));
+        BotBodyPart headZone = head.AddComponent<BotBodyPart>();
+        headZone.IsHead = true;
+        headZone.Radius = 0.2f;
+        headZone.DamageMultiplier = 2f;
+        bot.Head = head.transform;
+        Part(botObj, "Chest", new Vector3(0f, 1.2f, 0f)).AddComponent<BotBodyPart>();
+        bot.Weapon = Part(botObj, "Weapon", new Vector3(0f, 1.3f, 0.5f)).AddComponent<BotWeapon>();
+        Arm(bot.Weapon, names, new float[] { 0.15f, 0.2f, 0.12f }, new float[] { 60f, 50f, 60f });
+    }
+
+    // a bot's weapons, one per type: seconds between shots and reach
+    static void Arm(BotWeapon weapon, string[] names, float[] rateOfFire, float[] range)
+    {
+        BotWeapon.BotWeaponObject[] weapons = new BotWeapon.BotWeaponObject[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            weapons[i] = new BotWeapon.BotWeaponObject();
+            weapons[i].Name = names[i];
+            weapons[i].RateOfFire = rateOfFire[i % rateOfFire.Length];
+            weapons[i].Range = range[i % range.Length];
+            weapons[i].BurstBulletsMax = 4;
+            weapons[i].ReloadDuration = 2f;
+            weapons[i].WeaponObj = Part(weapon.gameObject, "Weapon " + (i + 1), Vector3.zero);
+            weapons[i].MuzzleFlashEffect = Part(weapons[i].WeaponObj, "Muzzle", new Vector3(0f, 0f, 0.6f));
+            weapons[i].DamageCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0.3f));
+        }
+        typeof(BotWeapon).GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(weapon, weapons);
+    }
+
+    // the striker's AI clock, as its FSM asset holds it (the states call BotStriker's AI_ methods)
+    static void StrikerFsm(Fsm fsm)
+    {
+        const string Done = Fsm.FinishedEvent;
+        fsm.StartState = "Select";
+        fsm.AddState("Select", "AI_SelectEnemyAndCover").AddTransition(Done, "Main Cover Delayed").WaitVariable = "ShootInterval";
+        fsm.AddState("Going To Cover", "AI_GoingToCover").AddTransition("ReachedCover", "First Cover").EveryFrame = true;
+        fsm.AddState("First Cover", "AI_FirstCover", "AI_FixPosAndRot").AddTransition(Done, "Main Cover");
+        fsm.AddState("Main Cover", "AI_MainCoverInstant").AddTransition("OutOfAmmo", "Reloading").AddTransition(Done, "Main Cover Delayed").WaitVariable = "ShootInterval";
+        fsm.AddState("Main Cover Delayed", "AI_MainCoverDelayed").AddTransition("EngageFrontEnemy", "Front Shooting").AddTransition("EngageBackEnemy", "Unhide").AddTransition(Done, "Select");
+        fsm.AddState("Front Shooting", "AI_Shooting").AddTransition("FinishedFrontShooting", "Select").RepeatVariable = "RateOfFire";
+        fsm.AddState("Unhide").AddTransition(Done, "Back Shooting").WaitVariable = "UnhideDuration";
+        fsm.AddState("Back Shooting", "AI_Shooting").AddTransition("FinishedBackShooting", "Hide").RepeatVariable = "RateOfFire";
+        fsm.AddState("Hide", "AI_Hide", "AI_FixRotationForHiding").AddTransition(Done, "Select").WaitVariable = "HideDuration";
+        fsm.AddState("Reloading").AddTransition(Done, "Reloaded").WaitVariable = "ReloadDuration";
+        fsm.AddState("Reloaded", "AI_Reloading").AddTransition("FinishedReloading", "Select");
+        fsm.AddGlobalTransition("FallBack", "Going To Cover");
+        fsm.Variables.GetFsmFloat("ShootInterval").Value = 1f;
+    }
+
+    // The Manager's layer masks as the project's layers hold them: 8 the world (ground, walls), which stops sight,
+    // shots and bullets; 9 the ground the team is sent over; then the showcases, the towers and the team by time.
+    // And the strike-end screen's return button, as the scene wired it.
+    public static void StrikeSettings(Manager manager, GUIControl gui)
+    {
+        manager.LayerWorldCollision = manager.LayerLOS = manager.LayerBullet = 1 << 8;
+        manager.LayerTeamMove = 1 << 9;
+        manager.LayerShowcaseObjects = 1 << 10;
+        manager.LayerDefendTeamBuildTime = 1 << 11;
+        manager.LayerDefendTeamAttackTime = 1 << 12;
+        manager.LayerStrikeTeamBuildTime = 1 << 13;
+        gui.StrikeEnd.btnReturnToBase.onClick.Add(new EventDelegate(gui.StrikeEnd.GoHome_Clicked));
     }
 
     // the defender's AI clock, as its FSM asset holds it (the states call BotDefenderTerrorist's AI_ methods)
@@ -221,6 +301,23 @@ public static class BaseScenes
             Vector3 pos = Quaternion.Euler(new Vector3(0f, angle, 0f)) * new Vector3(0f, 0f, radius);
             Cover(covers.transform, "Cover " + i, pos, angle + 180f, i % 2 == 0 ? StrikerCover.OccupationStance.Crouch : StrikerCover.OccupationStance.Stand);
         }
+        // and three covers 7 m in from each attack point (the spawn points of the opponent-base map), facing the base
+        string spawnFile = Path.Combine(AppContext.BaseDirectory, "Data", "SpawnPoints" + n + ".bytes");
+        if (!File.Exists(spawnFile))
+            return;
+        byte[] read = File.ReadAllBytes(spawnFile);
+        int index = 0;
+        int count = ServerClientCommon.Serialize.DeSrlzInt(read, ref index);
+        for (int i = 0; i < count; i++)
+        {
+            float x = ServerClientCommon.Serialize.DeSrlzShort(read, ref index) / 10000f * BaseSize - half;
+            ServerClientCommon.Serialize.DeSrlzShort(read, ref index);
+            float z = ServerClientCommon.Serialize.DeSrlzShort(read, ref index) / 10000f * BaseSize - half;
+            Vector3 point = new Vector3(x, 0f, z);
+            float yaw = Quaternion.LookRotation(-point).eulerAngles.y;
+            for (int k = -1; k <= 1; k++)
+                Cover(covers.transform, "Attack Cover " + i + "." + (k + 2), point + Quaternion.Euler(new Vector3(0f, yaw + 35f * k, 0f)) * new Vector3(0f, 0f, 7f), yaw, StrikerCover.OccupationStance.Crouch);
+        }
     }
 
     static void Ground(string name, float half, LayerMask mask)
@@ -228,14 +325,18 @@ public static class BaseScenes
         GameObject ground = Place(new GameObject(name), new Vector3(0f, -0.5f, 0f), Vector3.zero);
         ground.transform.localScale = new Vector3(2f * half, 1f, 2f * half);
         ground.AddComponent<BoxCollider>();
+        ground.layer = Layer(mask);
+    }
+
+    // the first layer of a mask
+    static int Layer(LayerMask mask)
+    {
         for (int idx = 0; idx < 32; idx++)
         {
             if (mask == (mask | 1 << idx))
-            {
-                ground.layer = idx;
-                break;
-            }
+                return idx;
         }
+        return 0;
     }
 
     static void Cover(Transform parent, string name, Vector3 pos, float yaw, StrikerCover.OccupationStance stance)
@@ -247,6 +348,12 @@ public static class BaseScenes
         cover.Stance = stance;
         cover.OrientationTrans = Marker(obj.transform, "OrientationTrans", pos, yaw);
         cover.UnhiddenTrans = Marker(obj.transform, "UnhiddenTrans", pos + new Vector3(0f, 1.5f, 0f), yaw);
+        // the low wall in front, which the soldier looks over from UnhiddenTrans
+        GameObject wall = Place(new GameObject("Wall"), pos + obj.transform.forward * 0.6f + new Vector3(0f, 0.5f, 0f), new Vector3(0f, yaw, 0f));
+        wall.transform.SetParent(obj.transform);
+        wall.transform.localScale = new Vector3(1.5f, 1f, 0.3f);
+        wall.AddComponent<BoxCollider>();
+        wall.layer = Layer(Manager.Me.LayerWorldCollision);
     }
 
     static Transform Marker(Transform parent, string name, Vector3 pos, float yaw)

@@ -343,7 +343,8 @@ public static class SceneFiller
                 if (!type.IsAbstract && type != typeof(TextAsset) && type.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(target, Activator.CreateInstance(type));
             }
-            else if (IsSerializableClass(type) && depth < MaxDepth)
+            // an FSM's graph is its own asset: a PlayMakerFSM without one keeps no states and stays silent
+            else if (IsSerializableClass(type) && depth < MaxDepth && type != typeof(HutongGames.PlayMaker.Fsm))
             {
                 object created = Activator.CreateInstance(type, true);
                 f.SetValue(target, created);

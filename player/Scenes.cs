@@ -107,11 +107,16 @@ public static class Scenes
         }
         oppBase.OpponentBases = bases.ToArray();
 
+        manager.Tutotial = TutorialSteps.Build(uiRoot, attack, oppBase);
+
         // the overlay prefabs that Manager copies for each tower and soldier
         manager.SampleTowerOverlayEffect = Child(uiRoot, "TowerOverlayEffect", typeof(GUITowerOverlayEffect));
         manager.SampleDefenderHealth = Child(uiRoot, "DefenderHealth", typeof(GUIDefenderHealth));
         manager.SampleSpecialTowerOverlayEffect = Child(uiRoot, "SpecialTowerOverlayEffect", typeof(GUISpecialTowerOverlayEffect));
         manager.SampleSouleBotOverlayEffect = Child(uiRoot, "SouleBotOverlayEffect", typeof(GUISouleBotOverlayEffect));
+        BaseScenes.StrikeSettings(manager, gui);
+        BaseScenes.BuildTowerSamples(manager, root);
+        BaseScenes.BuildStrikerSample(manager, root);
     }
 
     static GameObject Child(GameObject parent, string name, params Type[] components)

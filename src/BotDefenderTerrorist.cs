@@ -28,7 +28,6 @@ public class BotDefenderTerrorist : BotBody
         IsRevealed = false;
         LastHitHead = false;
         AnimatorComponent.SetBool(UnhideHash, false);
-        HealthBar.SetHealth(1f);
 
         ShootableCovers.Clear();
         foreach (StrikerCover cover in StrikeCoverManager.Me.AllCovers)

@@ -690,7 +690,7 @@ public class BotStriker : BotBody {
 				if (cov.IsEngagedDistCover &&
 					(cov.IsOccupied == false) &&
 					2.0f < Dist2MeSqr &&
-					Dist2MeSqr < ShortestDist)
+					cov.Dist2PlayerSQR < ShortestDist)
 				{
 					Chosenone = cov;
 					ShortestDist = cov.Dist2PlayerSQR;

@@ -186,8 +186,8 @@ public class SpecialTower : MonoBehaviour
 
         hud.ShowBonusEffect(ID == SpecialTowerID.Bomb ? WidgetStrike.BonusID.BombDiffused : WidgetStrike.BonusID.SafeBroken);
         hud.ShowBonusEffect(WidgetStrike.BonusID.StarCollected);
-        // its share of the loot, as each defender gives one (BotDefenderTerrorist.OnDead)
-        hud.ShowMoneyEffect((int)(Manager.Opponent.Money * Database.LootPercent / (hud.TotalEnemies.Value + 2)));
+        // a third of the loot, as the session counts it; the defenders share the last third (BotDefenderTerrorist.OnDead)
+        hud.ShowMoneyEffect((int)(Manager.Opponent.Money * Database.LootPercent / 3));
         gameObject.SetActive(false);
     }
     #endregion

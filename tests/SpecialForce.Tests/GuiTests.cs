@@ -321,35 +321,26 @@ public class GuiTests : IDisposable
         Assert.True(string.IsNullOrEmpty(Soomla.KeyValueStorage.GetValue("GoogleSynced")));
     }
 
-    static T New<T>() where T : Component
-    {
-        return new GameObject(typeof(T).Name).AddComponent<T>();
-    }
-
-    // the name step of the tutorial (its steps are scene objects, made here as the scene held one)
+    // a new player's tutorial, as the GUI scene holds it: the greeting, then the name step, which sends a name only
     [Fact]
-    public void Job40_TutorialNameStepNeedsNameThenGoesOn()
+    public void Job40_TutorialGreetsThenTakesTheName()
     {
         Home();
-        GameObject go = new GameObject("NameStep", typeof(UIWidget));
-        GUITutStepUserName step = go.AddComponent<GUITutStepUserName>();
-        step.lblName = New<UILabel>();
-        step.lblInput = New<UILabel>();
-        step.btnOK = New<UIButton>();
-        step.OKLable = New<UILabel>();
-        step.Waiting = New<GUIWaiting>();
-        Manager.Me.Tutotial.Steps = new GUITutStep[] { step };
-        Soomla.KeyValueStorage.SetValue("Tut", "0");
-        Manager.Me.Tutotial.Continue(true);
+        GUITutorial tutorial = Manager.Me.Tutotial;
+        Assert.True(tutorial.Steps[tutorial.GreetingFirstStep].gameObject.activeInHierarchy);
+        TestGame.Tap(tutorial.Steps[tutorial.GreetingFirstStep].name);
+        GUITutStepUserName step = (GUITutStepUserName)Array.Find(tutorial.Steps, s => s is GUITutStepUserName);
+        Assert.True(TestGame.RunUntil(() => step.gameObject.activeInHierarchy, 1));
+        string tut = Soomla.KeyValueStorage.GetValue("Tut");
 
         TestGame.RunUntil(() => false, 0.2f);
-        Assert.False(step.btnOK.isEnabled);  // no name yet
-        step.lblInput.text = "Reza";
-        step.lblName.text = GUIControl.PersianFix(step.lblInput.text);
+        TestGame.Tap("btnOK");  // no name yet: refused
+        TestGame.RunUntil(() => false, 1);
+        Assert.Equal(tut, Soomla.KeyValueStorage.GetValue("Tut"));
+        Assert.True(TouchPad.Type("lblInput", "Reza"));
         TestGame.RunUntil(() => false, 0.2f);
-        Assert.True(step.btnOK.isEnabled);
-        step.btnOK_Clicked();
-        Assert.True(TestGame.RunUntil(() => Soomla.KeyValueStorage.GetValue("Tut") == "-1", 5));
+        TestGame.Tap("btnOK");
+        Assert.True(TestGame.RunUntil(() => Soomla.KeyValueStorage.GetValue("Tut") == (int.Parse(tut) + 1).ToString(), 5));
         Assert.Equal("Reza", new string(Manager.Client.Name).TrimEnd('\0'));
     }
 

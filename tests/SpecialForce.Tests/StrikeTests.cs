@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using HutongGames.PlayMaker;
 using ServerClientCommon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -46,11 +45,11 @@ public class StrikeTests : IDisposable
             w.Hud = GUIControl.Me.StrikeHUD = Child(gui.transform, "StrikeHUD", Vector3.zero).AddComponent<WidgetStrike>();
             manager = gui.AddComponent<Manager>();
             BaseScenes.BuildTowerSamples(manager, gui);
+            BaseScenes.BuildStrikerSample(manager, gui);
             manager.SampleTowerOverlayEffect = Child(gui.transform, "TowerOverlay", Vector3.zero, typeof(GUITowerOverlayEffect));
             manager.SampleDefenderHealth = Child(gui.transform, "DefenderHealth", Vector3.zero, typeof(GUIDefenderHealth));
 
             w.Rig = new GameObject("PlayerAssets").AddComponent<PlayerAssets>();
-            w.Rig.FPSCamera = new GameObject("FPSCamera").AddComponent<Camera>();
 
             w.Covers = new GameObject("Covers").AddComponent<StrikeCoverManager>();
             w.OpenCover = Cover(w.Covers.transform, new Vector3(6, 0, 0));
@@ -96,31 +95,11 @@ public class StrikeTests : IDisposable
         w.Striker = strikerObj.GetComponent<BotStriker>();
         w.Striker.Initialize(0);
         Manager.StrikerBots = new[] { w.Striker };
-        if (withFsm)
-            StrikerFsm(strikerObj.GetComponent<PlayMakerFSM>().Fsm);
+        strikerObj.GetComponent<PlayMakerFSM>().enabled = withFsm;
         Manager.Client.Strikers[0] = new ClientStriker { RankLvl = 1, WeaponLvl = 1, KevlarLvl = 1, Condition = ClientItemCondition.Ready };
         w.Striker.Reset(1);
         w.Covers.ResetCovers();
         return w;
-    }
-
-    // the striker's AI clock, as its FSM asset holds it (the states call BotStriker's AI_ methods)
-    static void StrikerFsm(Fsm fsm)
-    {
-        const string Done = Fsm.FinishedEvent;
-        fsm.StartState = "Select";
-        fsm.AddState("Select", "AI_SelectEnemyAndCover").AddTransition(Done, "Main Cover Delayed").WaitVariable = "ShootInterval";
-        fsm.AddState("Going To Cover", "AI_GoingToCover").AddTransition("ReachedCover", "First Cover").EveryFrame = true;
-        fsm.AddState("First Cover", "AI_FirstCover", "AI_FixPosAndRot").AddTransition(Done, "Main Cover");
-        fsm.AddState("Main Cover", "AI_MainCoverInstant").AddTransition("OutOfAmmo", "Reloading").AddTransition(Done, "Main Cover Delayed").WaitVariable = "ShootInterval";
-        fsm.AddState("Main Cover Delayed", "AI_MainCoverDelayed").AddTransition("EngageFrontEnemy", "Front Shooting").AddTransition("EngageBackEnemy", "Unhide").AddTransition(Done, "Select");
-        fsm.AddState("Front Shooting", "AI_Shooting").AddTransition("FinishedFrontShooting", "Select").RepeatVariable = "RateOfFire";
-        fsm.AddState("Unhide").AddTransition(Done, "Back Shooting").WaitVariable = "UnhideDuration";
-        fsm.AddState("Back Shooting", "AI_Shooting").AddTransition("FinishedBackShooting", "Hide").RepeatVariable = "RateOfFire";
-        fsm.AddState("Hide", "AI_Hide", "AI_FixRotationForHiding").AddTransition(Done, "Select").WaitVariable = "HideDuration";
-        fsm.AddState("Reloading").AddTransition(Done, "Reloaded").WaitVariable = "ReloadDuration";
-        fsm.AddState("Reloaded", "AI_Reloading").AddTransition("FinishedReloading", "Select");
-        fsm.AddGlobalTransition("FallBack", "Going To Cover");
     }
 
     static GameObject Child(Transform parent, string name, Vector3 position, params Type[] components)

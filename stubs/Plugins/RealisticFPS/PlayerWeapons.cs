@@ -1,7 +1,8 @@
-// Stands in for Realistic FPS Prefab (Azuline Studios), as modified by the project: PlayerWeapons, the player's weapons (one object per weapon ID) and their selection
+// Stands in for Realistic FPS Prefab (Azuline Studios), as modified by the project: PlayerWeapons, on the first-person camera: the player's weapons (one object per weapon ID) and their selection
 using ServerClientCommon;
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class PlayerWeapons : MonoBehaviour
 {
     public WeaponBehavior SampleWeapon;
