@@ -258,6 +258,8 @@ namespace GameServer
                                 id == CONSTANTS.PcktID.AtckSpfcOpp ? data[8] : (byte)0)).ToArray();
                         return true;
                     }
+                case CONSTANTS.PcktID.ShpAddGold:
+                    return false; // no market here to verify the purchase token with: never paid
                 case CONSTANTS.PcktID.AtckMPFin:
                     {
                         GameSession.Apply(c, id, data, results);

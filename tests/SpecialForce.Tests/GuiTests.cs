@@ -204,6 +204,13 @@ public class GuiTests : IDisposable
         Assert.False(IsOpen(Gui.BuyGold));
         Assert.Equal(Database.StartGold, Manager.Client.Gold);
         Assert.Equal(Database.StartGold.ToString(), Gui.lblGold.text);
+
+        // a forged purchase (a token of 24 lower-case letters) is taken back with a toast
+        UnityEngine.Object.FindObjectOfType<SpecialForceCurrencyEvents>().strInvalidTransaction = "forged";
+        Soomla.Store.SoomlaStore.TestPurchase("SFsmallPackGold", "1", "abcdefghijklmnopqrstuvwx");
+        Toast("forged");
+        Assert.Equal(0, Soomla.Store.StoreInventory.GetItemBalance(SpecialForceCurrencyAssets.COIN_ITEMID));
+        Assert.Equal(Database.StartGold, Manager.Client.Gold);
     }
 
     [Fact]
