@@ -407,7 +407,7 @@ public static class SceneFiller
             && !typeof(IEnumerable).IsAssignableFrom(type);
     }
 
-    // the scene's one component of that type, else a component up the chain of new children (a cycle), else a new child holding one
+    // the scene's one game component of that type (a label or a sprite is each field's own), else a component up the chain of new children (a cycle), else a new child holding one
     static Component Resolve(Type type, string fieldName, Component owner, List<Component> placed, List<Component> chain, int depth)
     {
         Component found = null;
@@ -420,7 +420,7 @@ public static class SceneFiller
                 count++;
             }
         }
-        if (count == 1 && type != typeof(Transform))
+        if (count == 1 && type.Assembly == typeof(Manager).Assembly)
             return found;
         for (int i = chain.Count - 1; i >= 0; i--)
         {

@@ -284,8 +284,14 @@ public class StrikeTests : IDisposable
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.AttackInit), 5));
         GUIControl.Me.Attack.btnSearch_Clicked();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.OppBase), 30));
-        TestGame.RunUntil(() => false, 2);
+        Attack();
+        return log;
+    }
 
+    // an attack point tapped on the opponent's map, then the Attack button
+    static void Attack()
+    {
+        TestGame.RunUntil(() => false, 2);
         WidgetOpponentBase oppBase = GUIControl.Me.OppBase;
         for (int x = 1; x < 50 && !oppBase.btnAttack.isEnabled; x++)
         {
@@ -294,7 +300,6 @@ public class StrikeTests : IDisposable
         }
         Assert.True(oppBase.btnAttack.isEnabled);
         TestGame.Tap("btnAttack");
-        return log;
     }
 
     static List<string> StartStrike()
@@ -302,6 +307,31 @@ public class StrikeTests : IDisposable
         List<string> log = LaunchAttack();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Strike) && Manager.GameMode == Manager.GameMODE.Strike, 30));
         return log;
+    }
+
+    [Fact]
+    public void Job30_SinglePlayerMission_OnlyTheFirstIsOpen_ItsEndIsSentAsAtckSPFin()
+    {
+        TestGame.Boot();
+        List<string> log = ServerLog();
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Home), 60));
+        GUIControl.Me.GoToSection(GUIControl.SECTION.AttackInit, string.Empty);
+        GUIMissionIcon[] missions = GUIControl.Me.Attack.Missions;
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.AttackInit) && !missions[0].iconLock.gameObject.activeSelf, 5));
+        Assert.True(missions[1].iconLock.gameObject.activeSelf);
+
+        missions[0].IsSelected = true;  // a tap on its icon
+        TestGame.RunUntil(() => false, 1);
+        TestGame.Tap("btnStartMission");
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.OppBase), 5));
+        Assert.Equal(-2, Manager.Opponent.ClientID);
+        Assert.Equal((int)(Database.SinglePlayerMissions.MissionLoots[1] / Database.LootPercent), Manager.Opponent.Money);
+
+        Attack();
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Strike) && Manager.GameMode == Manager.GameMODE.Strike, 30));
+        GUIControl.Me.StrikeHUD.BattleTime.Value = 1;
+        Assert.True(TestGame.RunUntil(() => Received(log, CONSTANTS.PcktID.AtckSPFin), 15));
+        Assert.False(Received(log, CONSTANTS.PcktID.AtckMPStart));
     }
 
     [Fact]
