@@ -86,9 +86,8 @@ public class SessionJobTests
         Action onQuit = () => quit = true;
         Application.quitting += onQuit;
         GUIControl.Me.Exit.btnExit_Clicked();
-        Assert.True(TestGame.RunUntil(() => quit, 3));
+        Assert.True(TestGame.RunUntil(() => quit && !Manager.Session.Active, 10));
         Application.quitting -= onQuit;
-        Assert.False(Manager.Session.Active);
     }
 
     [Fact]

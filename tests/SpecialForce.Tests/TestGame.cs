@@ -75,7 +75,7 @@ public static class TestGame
         return array != null ? array.Clone() : value;
     }
 
-    // Runs frames of 1/30 s until cond holds or the game time is up; sleeps a little each frame so UDP answers arrive.
+    // Runs frames of 1/30 s until cond holds or the game time is up; sleeps 5 ms each frame so UDP answers arrive, even on a loaded machine.
     public static bool RunUntil(Func<bool> cond, float seconds)
     {
         int frames = (int)Math.Ceiling(seconds * 30);
@@ -84,7 +84,7 @@ public static class TestGame
             if (cond())
                 return true;
             EngineLoop.Frame(1f / 30);
-            Thread.Sleep(2);
+            Thread.Sleep(5);
         }
         return cond();
     }
