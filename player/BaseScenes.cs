@@ -89,14 +89,7 @@ public static class BaseScenes
         bot.Skins = new GameObject[types];
         for (int i = 0; i < types; i++)
             bot.Skins[i] = Part(botObj, "Skin " + (i + 1), Vector3.zero);
-        GameObject head = Part(botObj, "Head", new Vector3(0f, 1.6f, 0f));
-        BotBodyPart headZone = head.AddComponent<BotBodyPart>();
-        headZone.IsHead = true;
-        headZone.Radius = 0.2f;
-        headZone.DamageMultiplier = 2f;
-        bot.Head = head.transform;
-        Part(botObj, "Chest", new Vector3(0f, 1.2f, 0f)).AddComponent<BotBodyPart>();
-        bot.Weapon = Part(botObj, "Weapon", new Vector3(0f, 1.3f, 0.5f)).AddComponent<BotWeapon>();
+        HitZonesAndWeapon(bot, botObj);
         // rifle, shotgun, pistol, sniper, machine gun: seconds between shots and reach
         string[] names = new string[types];
         for (int i = 0; i < types; i++)
@@ -151,6 +144,13 @@ public static class BaseScenes
         GameObject mainSpine = Part(botObj, "MainSpine", new Vector3(0f, 1f, 0f));
         bot.MainSpine = mainSpine.transform;
         bot.Spine = Part(mainSpine, "Spine", new Vector3(0f, 0.3f, 0f)).transform;
+        HitZonesAndWeapon(bot, botObj);
+        Arm(bot.Weapon, names, new float[] { 0.15f, 0.2f, 0.12f }, new float[] { 60f, 50f, 60f });
+    }
+
+    // a bot's head and chest hit zones and the object holding its weapons
+    static void HitZonesAndWeapon(BotBody bot, GameObject botObj)
+    {
         GameObject head = Part(botObj, "Head", new Vector3(0f, 1.6f, 0f));
         BotBodyPart headZone = head.AddComponent<BotBodyPart>();
         headZone.IsHead = true;
@@ -159,7 +159,6 @@ public static class BaseScenes
         bot.Head = head.transform;
         Part(botObj, "Chest", new Vector3(0f, 1.2f, 0f)).AddComponent<BotBodyPart>();
         bot.Weapon = Part(botObj, "Weapon", new Vector3(0f, 1.3f, 0.5f)).AddComponent<BotWeapon>();
-        Arm(bot.Weapon, names, new float[] { 0.15f, 0.2f, 0.12f }, new float[] { 60f, 50f, 60f });
     }
 
     // a bot's weapons, one per type: seconds between shots and reach

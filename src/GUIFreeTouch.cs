@@ -110,7 +110,7 @@ public class GUIFreeTouch : MonoBehaviour
         }
     }
 
-    // selects the HQ figure under the finger (the player or a soldier); the others are deselected
+    // selects the HQ figure under the finger (the player or a soldier), as a tap on it does
     private void SelectSouleBot(Vector3 screenPos)
     {
         if (SouleManager.Me == null)
@@ -129,14 +129,8 @@ public class GUIFreeTouch : MonoBehaviour
                 picked = bot;
             }
         }
-        if (picked == null)
-            return;
-        foreach (SouleBot bot in AllSouleBots())
-        {
-            if (bot != picked && bot.IsSelected)
-                bot.IsSelected = false;
-        }
-        picked.IsSelected = true;
+        if (picked != null)
+            SouleManager.Me.Select(picked);
     }
 
     private SouleBot[] AllSouleBots()
