@@ -82,6 +82,9 @@ public static class GuiSections
         Wire(gui.SelectSlot.btnEquipt1, gui.EquiptShowcase, "btnSlot1_Clicked");
         Wire(gui.SelectSlot.btnEquipt2, gui.EquiptShowcase, "btnSlot2_Clicked");
 
+        // the ammo popup's count slider
+        gui.BuyAmmo.sldrMain.onChange.Add(new EventDelegate(gui.BuyAmmo, "SliderChanged"));
+
         // the rewarded-video ads' wrapper
         Child(gui.transform, "TapsellManager").AddComponent<TapsellManager>();
 
@@ -178,10 +181,13 @@ public static class GuiSections
         Wire(go.AddComponent<UIButton>(), toggle, "Toggle");
     }
 
-    // a low/medium/high switch "btn<PrefName>"
+    // a low/medium/high switch "btn<PrefName>", its state shown by its child L, M or H; a click picks the state by where the finger is on it
     static void ThreeState<T>(Transform parent, string prefName) where T : GUIThreeStateButton
     {
-        Child(parent, "btn" + prefName).AddComponent<T>().PrefName = prefName;
+        GameObject go = Child(parent, "btn" + prefName);
+        foreach (string state in new[] { "L", "M", "H" })
+            Child(go.transform, state).AddComponent<UILabel>().text = prefName + ": " + (state == "L" ? "low" : state == "M" ? "medium" : "high");
+        go.AddComponent<T>().PrefName = prefName;
     }
 
     static void Wire(UIButton button, MonoBehaviour target, string method)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -39,11 +41,13 @@ public static class Program
         while (!quit)
         {
             double now = clock.Elapsed.TotalSeconds;
+            TouchPad.NextFrame();
             EngineLoop.Frame((float)Math.Min(now - last, 1.0 / 3));
             last = now;
             Watch();
 
-            while (!quit)
+            // a finger's gesture plays out before the next command
+            while (!quit && !TouchPad.Busy)
             {
                 string line;
                 lock (input)
@@ -87,8 +91,31 @@ public static class Program
         switch (words[0])
         {
             case "tap":
-                if (!TouchPad.Tap(rest))
+                // tap NAME [#N] [left|right]
+                List<string> name = new List<string>(rest.Split(' '));
+                int side = name[name.Count - 1] == "left" ? -1 : name[name.Count - 1] == "right" ? 1 : 0, n = 1;
+                if (side != 0)
+                    name.RemoveAt(name.Count - 1);
+                if (name.Count > 1 && name[name.Count - 1].StartsWith("#") && int.TryParse(name[name.Count - 1].Substring(1), out n))
+                    name.RemoveAt(name.Count - 1);
+                else
+                    n = 1;
+                if (!TouchPad.Tap(string.Join(" ", name), n, side))
                     Console.WriteLine("[tap] no active object named '" + rest + "'");
+                return;
+            case "touch":
+            case "drag":
+                // touch X Y | drag X1 Y1 X2 Y2 [SECONDS]: fractions of the screen from the bottom left
+                float[] f = Array.ConvertAll(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), v => float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float x) ? x : float.NaN);
+                if (words[0] == "touch" && f.Length == 2 && !float.IsNaN(f[0] + f[1]))
+                    TouchPad.Drag(new Vector2(f[0], f[1]), new Vector2(f[0], f[1]), 0);
+                else if (words[0] == "drag" && (f.Length == 4 || f.Length == 5) && !float.IsNaN(f.Sum()))
+                    TouchPad.Drag(new Vector2(f[0], f[1]), new Vector2(f[2], f[3]), f.Length == 5 ? f[4] : 0);
+                else
+                    break;
+                return;
+            case "back":
+                Input.PressKey(KeyCode.Escape);
                 return;
             case "type":
                 string[] args = rest.Split(new[] { ' ' }, 2);
@@ -104,7 +131,7 @@ public static class Program
                 quit = true;
                 return;
         }
-        Console.WriteLine("commands: tap NAME | type NAME TEXT | screen | quit");
+        Console.WriteLine("commands: tap NAME [#N] [left|right] | type NAME TEXT | touch X Y | drag X1 Y1 X2 Y2 [SECONDS] | back | screen | quit");
     }
 
     // Prints each section, sub-section, popup and toast as it appears.

@@ -58,6 +58,9 @@ public static class Scenes
         GameObject cameraObj = Child(uiRoot, "Camera");
         Camera camera = cameraObj.AddComponent<Camera>();
         cameraObj.AddComponent<UICamera>();
+        // a GUI unit is a pixel, as UIRoot scales it
+        camera.orthographic = true;
+        camera.orthographicSize = Screen.height / 2f;
 
         // the attack marker starts before the opponent-base screen, which hides it when that screen starts
         GameObject attackHere = new GameObject("SampleAttackHere", typeof(UISprite), typeof(GUIOppBaseAttackHere));
@@ -75,10 +78,17 @@ public static class Scenes
         gui.LoadMainBaseScreen.TipOfTheDays = tips;
         gui.LoadOppBaseScreen.TipOfTheDays = tips;
 
-        // the strike HUD's touch pads, which the player's input and the sensitivity switch read
-        Child(gui.StrikeHUD.gameObject, "LookPad", typeof(GUILookTouchPad));
-        Child(gui.StrikeHUD.gameObject, "MovePadDy", typeof(GUIMoveTouchPadDy));
-        Child(gui.StrikeHUD.gameObject, "MovePadSt", typeof(GUIMoveTouchPadSt));
+        // the strike HUD's touch pads, which the player's input and the sensitivity switch read: the look pad on the
+        // right half of the screen, the move pads on the left (the static one off), walking at full speed 100 pixels from where the finger went down
+        GUILookTouchPad look = TouchArea(Child(gui.StrikeHUD.gameObject, "LookPad", typeof(GUILookTouchPad)), 1).GetComponent<GUILookTouchPad>();
+        GUIMoveTouchPadDy moveDy = TouchArea(Child(gui.StrikeHUD.gameObject, "MovePadDy", typeof(GUIMoveTouchPadDy)), -1).GetComponent<GUIMoveTouchPadDy>();
+        GUIMoveTouchPadSt moveSt = TouchArea(Child(gui.StrikeHUD.gameObject, "MovePadSt", typeof(GUIMoveTouchPadSt)), -1).GetComponent<GUIMoveTouchPadSt>();
+        look.GUICamera = moveDy.GUICamera = moveSt.GUICamera = camera;
+        moveDy.Distribution = moveSt.Distribution = AnimationCurve.Linear(-1, -1, 1, 1);
+        moveDy.WalkLimit = Child(moveDy.gameObject, "WalkLimit").transform;
+        moveSt.WalkLimit = Child(moveSt.gameObject, "WalkLimit").transform;
+        moveDy.WalkLimit.localPosition = moveSt.WalkLimit.localPosition = new Vector3(100, 0, 0);
+        moveSt.gameObject.SetActive(false);
 
         // the lists of the ranking screen
         gui.Ranking.TopPlayerCnt = 20;
@@ -90,6 +100,7 @@ public static class Scenes
         for (int i = 1; File.Exists(DataFile("Mission" + i + ".txt")); i++)
         {
             GUIMissionIcon icon = Child(attack.gameObject, "Mission" + i).AddComponent<GUIMissionIcon>();
+            icon.transform.localPosition = new Vector3(15 * i, 50, 0);  // across the middle of the map
             icon.MissionData = new TextAsset(File.ReadAllText(DataFile("Mission" + i + ".txt")));
             missions.Add(icon);
         }
@@ -117,6 +128,14 @@ public static class Scenes
         BaseScenes.StrikeSettings(manager, gui);
         BaseScenes.BuildTowerSamples(manager, root);
         BaseScenes.BuildStrikerSample(manager, root);
+    }
+
+    // a half of the screen (side -1 left, 1 right) that takes the finger
+    static GameObject TouchArea(GameObject go, int side)
+    {
+        go.transform.localPosition = new Vector3(side * Screen.width / 4f, 0, 0);
+        go.AddComponent<BoxCollider>().size = new Vector3(Screen.width / 2f, Screen.height, 1);
+        return go;
     }
 
     static GameObject Child(GameObject parent, string name, params Type[] components)

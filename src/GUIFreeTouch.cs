@@ -89,6 +89,11 @@ public class GUIFreeTouch : MonoBehaviour
             if (tower != null && tower.IsMoving)
                 return true;
         }
+        foreach (SpecialTower tower in Manager.SpecialTowers)
+        {
+            if (tower.IsMoving)
+                return true;
+        }
         return false;
     }
 

@@ -17,7 +17,7 @@ public class SpecialTower : MonoBehaviour
     private SpecialTowerID ID;
     private GUISpecialTowerOverlayEffect OverlayEffect;
     private bool _IsSelected;
-    private bool IsMoving;
+    internal bool IsMoving;
     private int MovingFingerID;
     private Vector2 MoveStartPos;
     private bool MovedSinceStart;

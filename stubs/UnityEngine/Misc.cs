@@ -64,15 +64,25 @@ namespace UnityEngine
         Menu = 319
     }
 
-    // No touch screen here: no touches, the mouse stays at the origin. Keys are pressed only through PressKey.
+    // One finger, which the player puts down, moves and lifts through SetFinger; the mouse follows it. Keys are pressed only through PressKey.
     public static class Input
     {
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static Touch[] fingers = new Touch[0];
+        static Vector3 mouse;
 
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Touch[] touches { get { return fingers; } }
+        public static int touchCount { get { return fingers.Length; } }
+        public static Vector3 mousePosition { get { return mouse; } }
+
+        // Stand-in hook: the finger (id 0) is at that place in that phase until the next call; none lifts it from the screen.
+        public static void SetFinger(Vector2 position, TouchPhase? phase)
+        {
+            Vector2 last = mouse;
+            mouse = position;
+            fingers = phase == null ? new Touch[0] : new[] { new Touch { position = position, deltaPosition = position - last, phase = phase.Value } };
+        }
 
         // Stand-in hook: the player presses a key (e.g. Escape, the Android back key); it is down during the next frame.
         public static void PressKey(KeyCode key)
@@ -99,6 +109,8 @@ namespace UnityEngine
             lock (pressed)
                 pressed.Clear();
             down.Clear();
+            fingers = new Touch[0];
+            mouse = Vector3.zero;
         }
     }
 

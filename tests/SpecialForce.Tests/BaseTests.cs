@@ -161,6 +161,37 @@ public class BaseTests
         }
     }
 
+    // Job 7 on the touch screen: a touch selects the bomb, a drag from it moves it under the finger with the camera
+    // still, and the drop sends the layout to the server.
+    [Fact]
+    public void DraggingTheBombMovesItAndTheServerKeepsIt()
+    {
+        BootToHome();
+        try
+        {
+            Assert.True(TestGame.RunUntil(() => TouchPad.Tap("btnEditLayout"), 5));
+            Assert.True(TestGame.RunUntil(() => InSection(GUIControl.SECTION.EditLayout), 5));
+            SpecialTower bomb = Manager.SpecialTowers[0];
+            Camera cam = LevelManager.Me.BuildCamera.GetComponent<Camera>();
+            Vector3 p = cam.WorldToScreenPoint(bomb.TargetPosition);
+            Vector2 from = new Vector2(p.x / Screen.width, p.y / Screen.height), to = from + new Vector2(0.1f, -0.1f);
+            ClientBuildingPos before = Manager.Client.ExtraInfo[0].BombPos;
+            TouchPad.Drag(from, from, 0);
+            Assert.True(TestGame.RunUntil(() => !TouchPad.Busy, 1) && bomb.IsSelected);
+            TouchPad.Drag(from, to, 0);
+            Assert.True(TestGame.RunUntil(() => !TouchPad.Busy && !bomb.IsMoving, 2));
+
+            Vector3 dropped = cam.WorldToScreenPoint(bomb.transform.position);
+            Assert.Equal(to.x * Screen.width, dropped.x, 0.01f * Screen.width);  // on the ground under the finger
+            Assert.NotEqual(before, Manager.Client.ExtraInfo[0].BombPos);
+            Assert.True(TestGame.RunUntil(() => ServerAccount().ExtraInfo[0].BombPos.Equals(Manager.Client.ExtraInfo[0].BombPos), 5));
+        }
+        finally
+        {
+            TestGame.Stop();
+        }
+    }
+
     static void SwitchRegion(int regionID)
     {
         Assert.True(TestGame.RunUntil(() => TouchPad.Tap("btnRegions"), 5));

@@ -312,8 +312,10 @@ public class GuiTests : IDisposable
         Assert.Equal(0, PlayerPrefs.GetInt("Audio"));
         TestGame.Tap("btnAutoTrigger");
         Assert.False(Manager.AutoTrigger);
-        TestGame.Tap("btnGraphic");  // the finger left of the switch: low
+        Assert.True(TouchPad.Tap("btnGraphic", 1, -1));  // the finger on the switch's left: low
         Assert.Equal(1, PlayerPrefs.GetInt("Graphic"));
+        Assert.True(TouchPad.Tap("btnGraphic", 1, 1));
+        Assert.Equal(3, PlayerPrefs.GetInt("Graphic"));
     }
 
     [Fact]

@@ -426,7 +426,7 @@ public class StrikeTests : IDisposable
 
         // the pad lies at the left of the sensitivity button: low; it is the pad the player looks with
         GUIThreeStateSensitivity sensitivity = UnityEngine.Object.FindObjectsOfType<GUIThreeStateSensitivity>()[0];
-        TestGame.Tap(sensitivity.name);
+        Assert.True(TouchPad.Tap(sensitivity.name, 1, -1));
         Assert.Equal(sensitivity.LowSensFactor, sensitivity.lookTouch.SettingSensitivity);
         Assert.Same(sensitivity.lookTouch, PlayerAssets.Me.InputComponent.LookPad);
 

@@ -83,6 +83,7 @@ public static class TestGame
         {
             if (cond())
                 return true;
+            TouchPad.NextFrame();
             EngineLoop.Frame(1f / 30);
             Thread.Sleep(5);
         }
