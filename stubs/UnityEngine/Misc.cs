@@ -541,15 +541,15 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
-    // No Java here: the calls do nothing.
+    // No Java here: a call is printed ("[android] method: args"), a static field is an object that prints its calls.
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
 
-        public void Call(string methodName, params object[] args) { }
+        public void Call(string methodName, params object[] args) { Console.WriteLine("[android] " + methodName + ": " + string.Join(", ", args)); }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public void CallStatic(string methodName, params object[] args) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return new AndroidJavaObject(fieldName) is FieldType f ? f : default(FieldType); }
         public void Dispose() { }
     }
 

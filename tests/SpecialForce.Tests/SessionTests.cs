@@ -74,8 +74,12 @@ public class SessionJobTests
         Manager.Session.Open(Manager.Client, 1);
         Manager.Session.SendRequest_Ping();
         bool slowShown = false;
+        System.IO.TextWriter stdout = Console.Out, console = new System.IO.StringWriter();
+        Console.SetOut(console);
         Assert.True(TestGame.RunUntil(() => (slowShown |= GUIControl.Me.ConnectionStat.gameObject.activeInHierarchy) && !Manager.Session.Active, 120));
+        Console.SetOut(stdout);
         Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("[android] showRestartMessage: DicError, ", console.ToString());
     }
 
     [Fact]
