@@ -76,6 +76,9 @@ public static class GuiSections
         foreach (SECTION section in new SECTION[] { SECTION.Equipts, SECTION.Pistol, SECTION.Rifle, SECTION.ShotGun, SECTION.Sniper, SECTION.MachineGun })
             SectionButton(equipments, section);
 
+        // the ATM's collect button, which its widget greys out while upgrading
+        gui.ATM.btnCollect.name = "btnATMCollect";
+
         // the slot buttons of SelectSlot call the showcase that opened it
         Wire(gui.SelectSlot.btnWeapon1, gui.WeaponShowcase, "btnSlot1_Clicked");
         Wire(gui.SelectSlot.btnWeapon2, gui.WeaponShowcase, "btnSlot2_Clicked");

@@ -171,7 +171,7 @@ public class GuiTests : IDisposable
     {
         Home();
         Go(SECTION.ATM);
-        Gui.ATM.btnATMCollect_clicked();
+        TestGame.Tap("btnATMCollect");
         Assert.True(Manager.Client.ExtraInfo[0].ATM.LastTime >= Manager.CurrentTimeRough - 1);
 
         int money = Manager.Client.Money;
@@ -180,6 +180,9 @@ public class GuiTests : IDisposable
         Gui.ATMUpgrade.btnATMUpgradeFinal_clicked();
         Assert.Equal(2, Manager.Client.ExtraInfo[0].ATM.Level);
         Assert.Equal(money - Database.ATM.UpgradeCost[2], Manager.Client.Money);
+        Gui.ATM.lblCurrentAmount.text = "5";
+        TestGame.Tap("btnATMCollect");  // greyed out while upgrading
+        Assert.Equal("5", Gui.ATM.lblCurrentAmount.text);
 
         Gui.ATM.btnATMUpgrade_clicked();  // upgrading: hurry for gold
         Open(Gui.SureToSpendGold);
