@@ -435,12 +435,12 @@ namespace ServerClientCommon
             return data;
         }
 
-        // applies the request to the client now and queues it
+        // applies the request to the client now and queues it, unless the rules refuse it
         private int[] ApplyAndQueue(CONSTANTS.PcktID id, byte[] data)
         {
             int[] results = new int[4];
-            Apply(Client, id, data, results);
-            Queue(id, data);
+            if (Apply(Client, id, data, results))
+                Queue(id, data);
             return results;
         }
 

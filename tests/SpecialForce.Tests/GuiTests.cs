@@ -182,6 +182,8 @@ public class GuiTests : IDisposable
         Assert.Equal(money - Database.ATM.UpgradeCost[2], Manager.Client.Money);
         Gui.ATM.lblCurrentAmount.text = "5";
         TestGame.Tap("btnATMCollect");  // greyed out while upgrading
+        Manager.Session.SendRequest_ATMCollect();  // the rules refuse it: not sent, so no OutOfSync
+        Assert.False(TestGame.RunUntil(() => Time.timeScale == 0, 2));
         Assert.Equal("5", Gui.ATM.lblCurrentAmount.text);
 
         Gui.ATM.btnATMUpgrade_clicked();  // upgrading: hurry for gold
