@@ -170,7 +170,7 @@ public class WidgetEquiptUpgrade : MenuWidget
 
 
         GUIControl.CurrentSection.SectionWidget.UpdateGUIInfo();
-        GUIControl.Me.UpdateGUIMoney();
+        GUIControl.Me.UpdateGUIGold();
         GUIControl.Me.UpdateGUIXP(true);
     }
 

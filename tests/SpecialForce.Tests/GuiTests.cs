@@ -127,6 +127,13 @@ public class GuiTests : IDisposable
         Gui.EquiptUpgrade.btnUpgradeFinal_Click();
         ToShop("no gold");
         Assert.Equal(1, Manager.Client.Equipments[1].Level);
+
+        Gui.GoBack();
+        Manager.Client.Gold = Database.StartGold;
+        Gui.EquiptShowcase.btnEquipmentUpgrade_Clicked();
+        Open(Gui.EquiptUpgrade);
+        Gui.EquiptUpgrade.btnUpgradeFinal_Click();  // the top bar shows the gold left
+        Assert.Equal((Database.StartGold - Database.Equipments[2].UpgradeCost[2]).ToString(), Gui.lblGold.text);
     }
 
     [Fact]
