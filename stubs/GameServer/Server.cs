@@ -260,6 +260,10 @@ namespace GameServer
                     }
                 case CONSTANTS.PcktID.ShpAddGold:
                     return false; // no market here to verify the purchase token with: never paid
+                case CONSTANTS.PcktID.ShpInvitCod:
+                    if (Find(BitConverter.ToInt32(data, 4)) == null)
+                        return false; // no account has that ID
+                    break;
                 case CONSTANTS.PcktID.AtckMPFin:
                     {
                         GameSession.Apply(c, id, data, results);

@@ -117,11 +117,18 @@ public class SessionJobTests
     }
 
     [Fact]
-    public void InviteCodeIsRedeemedOnce()
+    public void InviteCodeOfAnAccountIsRedeemedOnce()
     {
         Boot();
+        int friend = Manager.Client.ClientID;
+        Soomla.KeyValueStorage.DeleteKeyValue("ClntID");
+        Restart();
+        GUIControl.Me.InviteCode.lblInput.text = Serialize.ClientIDToInvitationCode(friend + 7).Substring(1);
+        GUIControl.Me.InviteCode.btnRedeem_Clicked();  // no account has that ID
+        Restart();
+        Assert.Equal(Database.StartGold, Manager.Client.Gold);
         WidgetInviteCode invite = GUIControl.Me.InviteCode;
-        invite.lblInput.text = Serialize.ClientIDToInvitationCode(Manager.Client.ClientID + 7).Substring(1);
+        invite.lblInput.text = Serialize.ClientIDToInvitationCode(friend).Substring(1);
         invite.btnRedeem_Clicked();
         invite.btnRedeem_Clicked();
         Restart();
