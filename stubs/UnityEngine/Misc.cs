@@ -134,7 +134,7 @@ namespace UnityEngine
 
         static string FilePath
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SpecialForce", "PlayerPrefs.txt"); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "SpecialForce", "PlayerPrefs.txt"); }
         }
 
         static Dictionary<string, object> Values
