@@ -127,6 +127,13 @@ public class GuiTests : IDisposable
         Gui.EquiptUpgrade.btnUpgradeFinal_Click();
         ToShop("no gold");
         Assert.Equal(1, Manager.Client.Equipments[1].Level);
+
+        Gui.GoBack();
+        Manager.Client.Gold = Database.StartGold;
+        Gui.EquiptShowcase.btnEquipmentUpgrade_Clicked();
+        Open(Gui.EquiptUpgrade);
+        Gui.EquiptUpgrade.btnUpgradeFinal_Click();  // the top bar shows the gold left
+        Assert.Equal((Database.StartGold - Database.Equipments[2].UpgradeCost[2]).ToString(), Gui.lblGold.text);
     }
 
     [Fact]
@@ -171,7 +178,7 @@ public class GuiTests : IDisposable
     {
         Home();
         Go(SECTION.ATM);
-        Gui.ATM.btnATMCollect_clicked();
+        TestGame.Tap("btnATMCollect");
         Assert.True(Manager.Client.ExtraInfo[0].ATM.LastTime >= Manager.CurrentTimeRough - 1);
 
         int money = Manager.Client.Money;
@@ -180,6 +187,11 @@ public class GuiTests : IDisposable
         Gui.ATMUpgrade.btnATMUpgradeFinal_clicked();
         Assert.Equal(2, Manager.Client.ExtraInfo[0].ATM.Level);
         Assert.Equal(money - Database.ATM.UpgradeCost[2], Manager.Client.Money);
+        Gui.ATM.lblCurrentAmount.text = "5";
+        TestGame.Tap("btnATMCollect");  // greyed out while upgrading
+        Manager.Session.SendRequest_ATMCollect();  // the rules refuse it: not sent, so no OutOfSync
+        Assert.False(TestGame.RunUntil(() => Time.timeScale == 0, 2));
+        Assert.Equal("5", Gui.ATM.lblCurrentAmount.text);
 
         Gui.ATM.btnATMUpgrade_clicked();  // upgrading: hurry for gold
         Open(Gui.SureToSpendGold);
