@@ -106,6 +106,14 @@ public static class Scenes
             bases.Add(data);
         }
         oppBase.OpponentBases = bases.ToArray();
+        // the centre fills the UI root; the map, twice as wide, opens at its right edge: the attack point there (9500, 5000) lies under the tutorial's tap
+        UIWidget center = Child(oppBase.gameObject, "Center Container").AddComponent<UIWidget>();
+        center.width = 1280;
+        center.height = 720;
+        oppBase.BaseTexture = Child(oppBase.gameObject, "BaseTexture").AddComponent<UITexture>();
+        oppBase.BaseTexture.width = oppBase.BaseTexture.height = 2560;
+        oppBase.BaseTexture.leftAnchor.relative = oppBase.BaseTexture.rightAnchor.relative = 0.03f;
+        oppBase.BaseTexture.bottomAnchor.relative = oppBase.BaseTexture.topAnchor.relative = 0.15f;
 
         manager.Tutotial = TutorialSteps.Build(uiRoot, attack, oppBase);
 

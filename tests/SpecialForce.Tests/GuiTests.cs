@@ -328,9 +328,10 @@ public class GuiTests : IDisposable
         Assert.True(string.IsNullOrEmpty(Soomla.KeyValueStorage.GetValue("GoogleSynced")));
     }
 
-    // a new player's tutorial, as the GUI scene holds it: the greeting, then the name step, which sends a name only
+    // a new player's tutorial, as the GUI scene holds it: the greeting, the name step, which sends a name only, the search,
+    // the opponent's base and the strike's steps
     [Fact]
-    public void Job40_TutorialGreetsThenTakesTheName()
+    public void Job40_TutorialGreetsTakesTheNameAndLeadsTheStrike()
     {
         Home();
         GUITutorial tutorial = Manager.Me.Tutotial;
@@ -349,6 +350,31 @@ public class GuiTests : IDisposable
         TestGame.Tap("btnOK");
         Assert.True(TestGame.RunUntil(() => Soomla.KeyValueStorage.GetValue("Tut") == (int.Parse(tut) + 1).ToString(), 5));
         Assert.Equal("Reza", new string(Manager.Client.Name).TrimEnd('\0'));
+
+        // the search; on the opponent's base the tutorial's own tap picks an attack point on the map
+        Assert.True(TestGame.RunUntil(() => tutorial.Steps[2].gameObject.activeInHierarchy, 5));
+        TestGame.RunUntil(() => false, 1);
+        TestGame.Tap(tutorial.Steps[2].name);
+        Assert.True(TestGame.RunUntil(() => tutorial.Steps[3].gameObject.activeInHierarchy, 30));
+        TestGame.RunUntil(() => false, 1);
+        TestGame.Tap(tutorial.Steps[3].name);
+        Assert.True(TestGame.RunUntil(() => Manager.GameMode == Manager.GameMODE.Strike, 40));
+        Vector3 at = PlayerAssets.Me.playerObj.transform.position;
+        Assert.True(LevelManager.Me.LOSPlane.RealRect.Contains(new Vector2(at.x, at.z)));
+
+        // the strike's steps: a terrorist, the bomb, the safe; each goes on when its target is done
+        Assert.Equal(tutorial.AttackFirstStep, tutorial.Step);
+        foreach (DefendTower tower in Manager.DefendTowers)
+        {
+            if (tower.gameObject.activeInHierarchy)
+                tower.TerroristBot.ApplyDamage(1e6f, false, null, PlayerAssets.Me.FPSCamera.transform, at, BotBodyPart.BodyMaterial.Flesh);
+        }
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(TestGame.RunUntil(() => tutorial.Step == tutorial.AttackFirstStep + 1 + i, 10));
+            PlayerAssets.Me.playerObj.transform.position = Manager.SpecialTowers[i].transform.position;
+        }
+        Assert.True(TestGame.RunUntil(() => tutorial.Step == tutorial.AttackFirstStep + 3, 10));
     }
 
     [Fact]
