@@ -212,6 +212,8 @@ public static class BaseScenes
         manager.LayerDefendTeamAttackTime = 1 << 12;
         manager.LayerStrikeTeamBuildTime = 1 << 13;
         gui.StrikeEnd.btnReturnToBase.onClick.Add(new EventDelegate(gui.StrikeEnd.GoHome_Clicked));
+        // the strike's bonus and money pop-ups each last their 5 s, after which three stars end the strike
+        gui.StrikeHUD.SampleBonusEffect.SpeedMltplyr = gui.StrikeHUD.SampleMoneyEffect.SpeedMltplyr = 1;
     }
 
     // the defender's AI clock, as its FSM asset holds it (the states call BotDefenderTerrorist's AI_ methods)

@@ -404,11 +404,18 @@ public class StrikeTests : IDisposable
         }
         Assert.True(TestGame.RunUntil(() => hud.Stars.StarCount == 1, 5));
 
-        hud.BattleTime.Value = 1;
-        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.StrikeEnd), 10));
+        // the bomb and the safe, each held for its time (the player set beside it): the third star ends the strike
+        for (int i = 0; i < 2; i++)
+        {
+            PlayerAssets.Me.playerObj.transform.position = Manager.SpecialTowers[i].transform.position;
+            Assert.True(TestGame.RunUntil(() => hud.Stars.StarCount == 2 + i, 10));
+        }
+        Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.StrikeEnd), 20));
         Assert.True(TestGame.RunUntil(() => Received(log, CONSTANTS.PcktID.AtckMPFin), 5));
         Assert.True(Manager.Client.Money > money);
-        Assert.Equal(GUIControl.Me.StrikeEnd.strDefeat, GUIControl.Me.StrikeEnd.lblTitle.text);
+        Assert.Equal(GUIControl.Me.StrikeEnd.strVictory, GUIControl.Me.StrikeEnd.lblTitle.text);
+        Assert.True(TestGame.RunUntil(() => GUIControl.Me.StrikeEnd.Stars.StarCount == 3 &&
+            GUIControl.Me.StrikeEnd.lblTotalMoney.text == string.Format("{0:N0}", Manager.Client.Money - money), 10));
 
         Assert.True(TestGame.RunUntil(() => GUIControl.Me.StrikeEnd.btnReturnToBase.isEnabled, 30));
         TestGame.Tap("btnReturnToBase");
