@@ -189,7 +189,7 @@ public static class TouchPad
         Vector3 at = go.transform.position;
         Vector3 d = at - me.position;
         float turn = Mathf.Repeat(Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg - me.eulerAngles.y + 180f, 360f) - 180f;
-        lines.Add(string.Format("{0}: at {1:0.0} {2:0.0}, {3:0.0} m, turn {4:0}", name, at.x, at.z, new Vector2(d.x, d.z).magnitude, turn));
+        lines.Add(string.Format("{0}: at {1:0.0} {2:0.0}, {3:0.0} m, turn {4:0.0}", name, at.x, at.z, new Vector2(d.x, d.z).magnitude, turn));
     }
 
     static GameObject Find(string name, int n)
