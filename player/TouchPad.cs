@@ -107,16 +107,22 @@ public static class TouchPad
         return hit;
     }
 
-    // The text of every active label, in hierarchy order, as "object name: text".
+    // The text of every active label, in hierarchy order, as "object name: text", the stars shown, then the names of the active buttons.
     public static List<string> Screen()
     {
-        List<string> lines = new List<string>();
+        List<string> lines = new List<string>(), buttons = new List<string>();
         foreach (GameObject go in ActiveObjects())
         {
             UILabel label = go.GetComponent<UILabel>();
             if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
                 lines.Add(go.name + ": " + label.text);
+            GUIStars stars = go.GetComponent<GUIStars>();
+            if (stars != null)
+                lines.Add(go.name + ": " + System.Array.FindAll(stars.Stars, s => s.activeSelf).Length + " of " + stars.Stars.Length);
+            if (go.GetComponent<UIButton>() != null && !buttons.Contains(go.name))
+                buttons.Add(go.name);
         }
+        lines.Add("buttons: " + string.Join(", ", buttons));
         Places(lines);
         return lines;
     }
