@@ -388,11 +388,16 @@ public static class SceneFiller
         return array;
     }
 
-    // the inspector's texts (strX, DicX) are shown by their names; other strings are empty, as Unity leaves them
+    // the inspector's texts that the scripts format with one value (a time, a price, a region's name)
+    static readonly string[] FormatTexts = { "strAttackTime", "strPrice", "strLockMessage", "strLastWeaponLevel", "strLastBotRankLevel",
+        "strLastBotWeaponLevel", "strLastBotKevlarLevel", "strLastATMLevel", "strExGold2MoneyContent", "strMustUnlockBefore", "strShieldContent" };
+
+    // the inspector's texts (strX, DicX) are shown by their names, with the value the scripts put in; other strings
+    // are empty, as Unity leaves them
     static string Text(string fieldName)
     {
         bool text = fieldName.Length > 3 && (fieldName.StartsWith("str") || fieldName.StartsWith("Dic")) && char.IsUpper(fieldName[3]);
-        return text ? fieldName : string.Empty;
+        return !text ? string.Empty : Array.IndexOf(FormatTexts, fieldName) >= 0 ? fieldName + " {0}" : fieldName;
     }
 
     static AnimationCurve Ramp()
