@@ -118,7 +118,7 @@ public static class TouchPad
                 lines.Add(go.name + ": " + label.text);
             GUIStars stars = go.GetComponent<GUIStars>();
             if (stars != null)
-                lines.Add(go.name + ": " + System.Array.FindAll(stars.Stars, s => s.activeSelf).Length + " of " + stars.Stars.Length);
+                lines.Add(go.name + ": " + stars.StarCount + " of " + stars.Stars.Length);
             if (go.GetComponent<UIButton>() != null && !buttons.Contains(go.name))
                 buttons.Add(go.name);
         }
