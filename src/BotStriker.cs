@@ -851,6 +851,8 @@ public class BotStriker : BotBody {
 			return;
 		}
 
+		if (MyLaterCover != null)
+			MyLaterCover.UnOccupy();
 		MyLaterCover = newCover;
 		MyLaterCover.Occupy(this);
 	}
@@ -897,6 +899,9 @@ public class BotStriker : BotBody {
 		if (IsDead)
 		{
 			OccupyNewCover(null);
+			if (MyLaterCover != null)
+				MyLaterCover.UnOccupy();
+			MyLaterCover = null;
 		}
 	}
 

@@ -57,7 +57,7 @@ public class BotWeapon : MonoBehaviour
         { 
             return Random.Range(
                 Weapons[WeaponNo].BurstBulletsMin, 
-                Weapons[WeaponNo].BurstBulletsMax);
+                Weapons[WeaponNo].BurstBulletsMax + 1);
         }
     }
     public float KickAmount { get { return Weapons[WeaponNo].KickAmount; } }
@@ -116,7 +116,8 @@ public class BotWeapon : MonoBehaviour
         BotPlayMaker.FsmVariables.GetFsmFloat("RateOfFire").Value = Weapons[WeaponNo].RateOfFire;
 
         for (int i = 0; i < Bullets.Length; i++)
-            Bullets[i] = (Instantiate(SampleBullet.gameObject, SampleBullet.transform.position, SampleBullet.transform.rotation) as GameObject).GetComponent<BotBullet>();
+            if (Bullets[i] == null)
+                Bullets[i] = (Instantiate(SampleBullet.gameObject, SampleBullet.transform.position, SampleBullet.transform.rotation) as GameObject).GetComponent<BotBullet>();
     }
     public void Rest()
     {

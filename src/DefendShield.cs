@@ -71,7 +71,8 @@ public class DefendShield : MonoBehaviour
 
         Hitpoint -= damage;
 
-        GameObject impactEffect = ShieldLevels[level - 1].ImpactEffect;
+        int no = level - 1; if (no < 0) no = 0;
+        GameObject impactEffect = ShieldLevels[no].ImpactEffect;
         if (!impactEffect.activeInHierarchy)
         {
             impactEffect.transform.position = pos;
@@ -87,7 +88,7 @@ public class DefendShield : MonoBehaviour
             MyDefender.PlayMaker.FsmVariables.GetFsmFloat("UnhideDuration").Value = 0.5f;
             MyDefender.PlayMaker.FsmVariables.GetFsmFloat("IncoverDuration").Value = 0.2f;
 
-            ShieldLevels[level - 1].Destroy();
+            ShieldLevels[no].Destroy();
 
             gameObject.SetActive(false);
         }

@@ -62,7 +62,7 @@ public class GUIMissionIcon : MonoBehaviour {
 			sprBack.transform.localScale = new Vector3 (1, 1, 1) * ScaleCurve.Evaluate(Time.time*ScaleSpeed) * ScaleAmount;
 		}
 		else {
-			sprBack.transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(0.95f, 0.95f, 0.95f), Time.deltaTime*5f);
+			sprBack.transform.localScale = Vector3.Lerp(sprBack.transform.localScale, new Vector3(0.95f, 0.95f, 0.95f), Time.deltaTime*5f);
 		}
 		if (MissionPercent<100) {
 			BackgroundTrans.Rotate(0, 0, RotSpeed*Time.deltaTime);

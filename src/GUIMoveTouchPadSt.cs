@@ -38,6 +38,7 @@ public class GUIMoveTouchPadSt : MonoBehaviour {
 		PxRadiusSprint = ((Vector2)GUICamera.WorldToScreenPoint(SprintLimit.position) - CenterTouchPos).x;
 		PxRadiusDeadZone = ((Vector2)GUICamera.WorldToScreenPoint(DeadZone.position) - CenterTouchPos).x;
 		Sensitivity = 1f / PxRadiusWalk;
+		JoyStick.position = GUICamera.ScreenToWorldPoint(new Vector3(CenterTouchPos.x, CenterTouchPos.y, 2));
 	}
 	void OnEnable()
 	{

@@ -41,9 +41,6 @@ public class GUIStrikeProgress : MonoBehaviour {
         MyWidget.alpha = 1;
         prgMain.value = Mathf.Clamp(amount, 0.05f, 1f);
 
-        if (!BipAudioSource.isPlaying)
-            BipAudioSource.Play();
-
         switch (type)
         {
             case TYPE.Bomb:
@@ -57,6 +54,9 @@ public class GUIStrikeProgress : MonoBehaviour {
                 BipAudioSource.clip = SafeBip;
                 break;
         }
+
+        if (!BipAudioSource.isPlaying)
+            BipAudioSource.Play();
     }
 
     public enum TYPE

@@ -36,8 +36,10 @@ public class GUITutStep : MonoBehaviour
 			MyWidget.alpha += RealTime.deltaTime * 5 * (1 - MyWidget.alpha);
 			if(StopTime)
 				Time.timeScale = 0;
-		} else if (RealTime.time > HideTime && !IsShow && MyWidget.alpha < 0.01f) {
-			gameObject.SetActive(false);
+		} else if (RealTime.time > HideTime && !IsShow) {
+			MyWidget.alpha -= RealTime.deltaTime * 5 * MyWidget.alpha;
+			if (MyWidget.alpha < 0.01f)
+				gameObject.SetActive(false);
 		}
 	}
 }

@@ -93,7 +93,7 @@ public class Loading : MonoBehaviour
 
         if (op != null)
         {
-            LoadingRing.alpha = Mathf.Min(MainPanel.alpha + FadeSpeed * Time.deltaTime, 1.0f);
+            LoadingRing.alpha = Mathf.Min(LoadingRing.alpha + FadeSpeed * Time.deltaTime, 1.0f);
             LoadingRing.transform.Rotate(0,0,RingRotationSpeed, Space.Self);
         }
 

@@ -177,7 +177,6 @@ public class Manager : MonoBehaviour
 	{
 
 		NGUITools.soundVolume = GUIVolume;
-		InvokeRepeating("PingRoutine", PingTime, PingTime);
 
 		try
 		{
@@ -188,6 +187,7 @@ public class Manager : MonoBehaviour
 			AndroidPlugin.LogError(ex.Message);
 			return;
 		}
+		InvokeRepeating("PingRoutine", PingTime, PingTime);
 		string clientID_txt = KeyValueStorage.GetValue("ClntID");
 		string clientCode_txt = KeyValueStorage.GetValue("ClntCD");
 		if (DebugMode && ManualEntry)
@@ -281,7 +281,7 @@ public class Manager : MonoBehaviour
 			ServerIP = new IPEndPoint(IPAddress.Parse(ServerAddress), 11000);
 		}
 		UdpManager.Connect(ServerIP);
-		currentAynchResult = UdpManager.BeginReceive(DataRecieved, null);
+		currentAynchResult = UdpManager.BeginReceive(DataRecieved, UdpManager);
 		Session = new GameSession(UdpManager, 100);
 		Session.Open(Client, -1);
 	}
@@ -297,7 +297,7 @@ public class Manager : MonoBehaviour
 
 	private void DataRecieved(IAsyncResult res)
 	{
-		if (res == currentAynchResult)
+		if (res.AsyncState == UdpManager)
 		{
 			IPEndPoint RecieveIPEndPoiunt = new IPEndPoint(IPAddress.Any, 11000);
 			if (UdpManager.Client == null)
@@ -312,7 +312,7 @@ public class Manager : MonoBehaviour
 				UnityEngine.Debug.LogError(ex.Message);
 			}
 		}
-		currentAynchResult = UdpManager.BeginReceive(DataRecieved, null);
+		currentAynchResult = UdpManager.BeginReceive(DataRecieved, UdpManager);
 	}
 	private void ProcessTimer_Tick()
 	{

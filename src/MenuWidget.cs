@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class MenuWidget : MonoBehaviour
 {
@@ -31,7 +32,7 @@ public class MenuWidget : MonoBehaviour
 
 	public virtual void Show (float delay, string serializedData)
 	{
-		if (ShowQueue.Count > 0 && ShowQueue.Peek().Show == true){
+		if (ShowQueue.Count > 0 && ShowQueue.Last().Show == true){
 			return;
 		}
 		ShowQueue.Enqueue (new SHOW (true, RealTime.time + delay, serializedData));
@@ -40,7 +41,7 @@ public class MenuWidget : MonoBehaviour
 
 	public virtual void Hide ()
 	{
-		if (ShowQueue.Count > 0 && ShowQueue.Peek().Show == false)
+		if (ShowQueue.Count > 0 && ShowQueue.Last().Show == false)
 			return;
 		ShowQueue.Enqueue (new SHOW (false, RealTime.time, string.Empty));
 	}
@@ -64,7 +65,7 @@ public class MenuWidget : MonoBehaviour
 		if (ShowQueue.Count > 0) {
 			SHOW s = ShowQueue.Peek ();
 			if (s.Show == true) {
-				if (PrevStat == false) {
+				if (PrevStat == false || LastStateIsShow == true) {
 					SetData (s.Data);
 					UpdateGUIInfo();
 					PrevStat = true;

@@ -157,9 +157,11 @@ public class SpecialTower : MonoBehaviour
             }
         }
 
-        // The finger is lifted: the bomb or the safe stays where it was dropped.
+        // The finger is lifted: the bomb or the safe stays where it was dropped, or goes back when that is no place for it.
         IsMoving = false;
-        if (MovedSinceStart)
+        if (MovedSinceStart && !IsPositionCorrect)
+            transform.position = DefendTower.GridToWorld(Position);
+        else if (MovedSinceStart)
         {
             Position = DefendTower.WorldToGrid(transform.position);
             Manager.Session.SendRequest_RgnChng(Manager.Client.RegionID);

@@ -62,13 +62,15 @@ public class StrikeCoverManager : MonoBehaviour
 
         for (int i = 0; i < AllCovers.Length; i++)
         {
+            bool farFromTowers = true;
             foreach (DefendTower tt in Manager.DefendTowers)
             {
                 float dist = (AllCovers[i].transform.position - tt.transform.position).sqrMagnitude;
-                if (dist > MinDist2TowerSQR)
-                    CanMoveCovers.Add(AllCovers[i]);
+                if (dist <= MinDist2TowerSQR && tt.gameObject.activeSelf)
+                    farFromTowers = false;
             }
-
+            if (farFromTowers)
+                CanMoveCovers.Add(AllCovers[i]);
         }
     }
     void Update()

@@ -90,7 +90,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
         InitValueBottom = BottomContainer.topAnchor.absolute;
         ChargeEffect.SetActive(false);
         
-        int startPos = (int)SampleScrollItem.transform.localPosition.x;
+        int startPos = 0;
         for (int i = 0; i < ScrollItems.Length; i++)
         {
             GameObject tempObj = Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject;

@@ -52,6 +52,11 @@ public class WidgetPlayerEquipts : MenuWidget
                 lblPrimWeapAmmo.text = string.Format("{0:N0}", amm1);
             }
         }
+        else
+        {
+            icnPrimInfAmmo.gameObject.SetActive(false);
+            lblPrimWeapAmmo.text = string.Empty;
+        }
 
         if (info.WeaponSlot2 != 0)
         {
@@ -67,6 +72,11 @@ public class WidgetPlayerEquipts : MenuWidget
                 lblSecWeapAmmo.gameObject.SetActive(true);
                 lblSecWeapAmmo.text = string.Format("{0:N0}", amm2);
             }
+        }
+        else
+        {
+            icnSecInfAmmo.gameObject.SetActive(false);
+            lblSecWeapAmmo.text = string.Empty;
         }
 
         if (info.EquiptSlot1 != 0)

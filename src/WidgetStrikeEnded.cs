@@ -148,10 +148,12 @@ public class WidgetStrikeEnded : MenuWidget
 		ServerClientCommon.ClientExtraInfo myExtraInfo = Manager.Client.ExtraInfo[0];
 		if (myExtraInfo.EquiptSlot1 != 0) {
 			primEquiptCount = Manager.Client.Equipments[myExtraInfo.EquiptSlot1 - 1].Count;
-		}
+		} else
+			primEquiptCount = 0;
 		if (myExtraInfo.EquiptSlot2 != 0) {
 			secEquiptCount = Manager.Client.Equipments[myExtraInfo.EquiptSlot2 - 1].Count;
-		}
+		} else
+			secEquiptCount = 0;
 		
 		kevlarPercent = (byte)(PlayerAssets.Me.FPSPlayerComponent.KevlarPercent.Value * 100);
 		

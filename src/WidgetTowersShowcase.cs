@@ -32,7 +32,7 @@ public class WidgetTowersShowcase : MenuWidget
         InitValueLeft = LeftContainer.rightAnchor.absolute;
 
         ScrollItems = new GUIShowCaseDefenderScrollItem[Database.Towers.Length - 1];
-        int startPos = (int)SampleScrollItem.transform.localPosition.x;
+        int startPos = 0;
         for (int i = 0; i < ScrollItems.Length; i++)
         {
             GameObject tempObj = Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject;

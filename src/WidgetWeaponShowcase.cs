@@ -83,7 +83,7 @@ public class WidgetWeaponShowcase : MenuWidget
         InitValueBottom = BottomContainer.topAnchor.absolute;
         icnWaiting.gameObject.SetActive(false);
 
-        int startPos = (int)SampleScrollItem.transform.localPosition.x;
+        int startPos = 0;
         for (int i = 0; i < ScrollItems.Length; i++)
         {
             GameObject tempObj = Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject;

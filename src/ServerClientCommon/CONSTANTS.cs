@@ -54,7 +54,7 @@ namespace ServerClientCommon
         public const ushort DBStrikersPos = DBTrapsPos + DBTrapsLength;
         public const ushort DBWeaponsPos = DBStrikersPos + DBStrikersLength;
         public const ushort DBEquipmntsPos = DBWeaponsPos + DBWeaponsLength;
-        public const ushort DBRegionPos = 1500;
+        public const ushort DBRegionPos = DBEquipmntsPos + DBEquipmntsLength;
         public const ushort DBDefendLogPos = 1650;
         public const ushort DBAttackLogsPos = DBDefendLogPos + DBDefendLogsLength;
 

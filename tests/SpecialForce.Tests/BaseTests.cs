@@ -185,6 +185,14 @@ public class BaseTests
             Assert.Equal(to.x * Screen.width, dropped.x, 0.01f * Screen.width);  // on the ground under the finger
             Assert.NotEqual(before, Manager.Client.ExtraInfo[0].BombPos);
             Assert.True(TestGame.RunUntil(() => ServerAccount().ExtraInfo[0].BombPos.Equals(Manager.Client.ExtraInfo[0].BombPos), 5));
+
+            // dropped on the safe, it goes back to where it was
+            Vector3 safe = cam.WorldToScreenPoint(Manager.SpecialTowers[1].TargetPosition);
+            before = Manager.Client.ExtraInfo[0].BombPos;
+            TouchPad.Drag(to, new Vector2(safe.x / Screen.width, safe.y / Screen.height), 0);
+            Assert.True(TestGame.RunUntil(() => !TouchPad.Busy && !bomb.IsMoving, 2));
+            Assert.Equal(before, Manager.Client.ExtraInfo[0].BombPos);
+            Assert.Equal(to.x * Screen.width, cam.WorldToScreenPoint(bomb.transform.position).x, 0.01f * Screen.width);
         }
         finally
         {

@@ -162,6 +162,11 @@ public class StrikeTests : IDisposable
         Assert.Equal(1, w.Hud.Stars.StarCount);
         Assert.True(w.Hud.AllEnemiesKilled);
 
+        // a shield at level 0 takes the first level's graphics and breaks
+        last.Shield.Reset(Database.Towers[1], new ClientTower { ID = ClientTowerID.Rifle, Level = 0 });
+        last.Shield.ApplyDamage(1000, last.Head.position, Vector3.forward);
+        Assert.False(last.Shield.gameObject.activeSelf);
+
         // the player: the Kevlar takes half of each hit while charged; the player's death ends the strike
         Manager.Client.Equipments[(int)EquiptID.Kevlar - 1].Level = 1;
         ClientExtraInfo info = Manager.Client.ExtraInfo[0];
@@ -208,6 +213,7 @@ public class StrikeTests : IDisposable
         w.Covers.gameObject.SetActive(false);
         w.Covers.gameObject.SetActive(true);
         Assert.Contains(w.OpenCover, w.Covers.NormalDistCovers);
+        Assert.Equal(2, w.Covers.CanMoveCovers.Count);  // each cover once
 
         Assert.True(Run(() => w.Striker.MyCover == w.OpenCover, 2));
         Assert.True(w.OpenCover.IsOccupied);
