@@ -402,7 +402,7 @@ public static class SceneFiller
 
     static AnimationCurve Ramp()
     {
-        return AnimationCurve.EaseInOut(0, 0, 1, 1);
+        return AnimationCurve.EaseInOut(0, 0, 0.5f, 1);
     }
 
     static bool IsSerializableClass(Type type)
