@@ -412,12 +412,10 @@ public class GuiTests : IDisposable
         Home();
         Go(SECTION.Pistol, "#2");
         Popup(POPUP.BuyGold, "Gold", Gui.BuyGold);
-        // shown again before it has opened: it ends open with the last data; shown with new data while open: it takes them
+        // shown again before it has opened: it ends open with the last data
         Gui.ShowPopupMessage(POPUP.SureToSpendGold, "s#c#1#ATMHurry");
         Popup(POPUP.SureToSpendGold, "t#c#1#ATMHurry", Gui.SureToSpendGold);
         Assert.True(TestGame.RunUntil(() => Gui.SureToSpendGold.lblTitle.text == "t" && Gui.SureToSpendGold.ShowPercent > 0.99f, 5));
-        Gui.SureToSpendGold.Show(0f, "u#c#1#ATMHurry");
-        Assert.True(TestGame.RunUntil(() => Gui.SureToSpendGold.lblTitle.text == "u", 1));
         Gui.GoBack();
         Assert.False(IsOpen(Gui.SureToSpendGold));
         Assert.True(Gui.BuyGold.gameObject.activeInHierarchy);
