@@ -44,12 +44,11 @@ public class DefendShield : MonoBehaviour
     {
         set
         {
-            level = value;
+            level = Mathf.Max(value, 1);
             for (int i = 0; i < ShieldLevels.Length; i++)
                 ShieldLevels[i].RestoreGraphics(false);
 
-            int no = value - 1; if (no < 0) no = 0;
-            ShieldLevels[no].RestoreGraphics(true);
+            ShieldLevels[level - 1].RestoreGraphics(true);
         }
     }
 
@@ -71,8 +70,7 @@ public class DefendShield : MonoBehaviour
 
         Hitpoint -= damage;
 
-        int no = level - 1; if (no < 0) no = 0;
-        GameObject impactEffect = ShieldLevels[no].ImpactEffect;
+        GameObject impactEffect = ShieldLevels[level - 1].ImpactEffect;
         if (!impactEffect.activeInHierarchy)
         {
             impactEffect.transform.position = pos;
@@ -88,7 +86,7 @@ public class DefendShield : MonoBehaviour
             MyDefender.PlayMaker.FsmVariables.GetFsmFloat("UnhideDuration").Value = 0.5f;
             MyDefender.PlayMaker.FsmVariables.GetFsmFloat("IncoverDuration").Value = 0.2f;
 
-            ShieldLevels[no].Destroy();
+            ShieldLevels[level - 1].Destroy();
 
             gameObject.SetActive(false);
         }

@@ -48,7 +48,6 @@ public class Manager : MonoBehaviour
 	private UdpClient UdpManager;
 	private IPEndPoint ServerIP;
 	public static ServerClientCommon.GameSession Session;
-	private IAsyncResult currentAynchResult;
 	bool LastProcessIsFinished = true;
 
 	public static bool IsOnSplashScreen = true;
@@ -281,7 +280,7 @@ public class Manager : MonoBehaviour
 			ServerIP = new IPEndPoint(IPAddress.Parse(ServerAddress), 11000);
 		}
 		UdpManager.Connect(ServerIP);
-		currentAynchResult = UdpManager.BeginReceive(DataRecieved, UdpManager);
+		UdpManager.BeginReceive(DataRecieved, UdpManager);
 		Session = new GameSession(UdpManager, 100);
 		Session.Open(Client, -1);
 	}
@@ -312,7 +311,7 @@ public class Manager : MonoBehaviour
 				UnityEngine.Debug.LogError(ex.Message);
 			}
 		}
-		currentAynchResult = UdpManager.BeginReceive(DataRecieved, UdpManager);
+		UdpManager.BeginReceive(DataRecieved, UdpManager);
 	}
 	private void ProcessTimer_Tick()
 	{
