@@ -143,17 +143,17 @@ public class BotWeapon : MonoBehaviour
         else
             BulletNo++;
 
-        BotBullet bot = Bullets[BulletNo];
-        if (bot.gameObject != null && !bot.gameObject.activeInHierarchy)
+        BotBullet bullet = Bullets[BulletNo];
+        if (bullet.gameObject != null && !bullet.gameObject.activeInHierarchy)
         {
             Vector3 muzfPos = Weapons[WeaponNo].MuzzleFlashEffect.transform.position;
-            bot.transform.position = muzfPos;
+            bullet.transform.position = muzfPos;
             Vector3 botPos = muzfPos;
-            bot.transform.rotation = 
+            bullet.transform.rotation = 
                 Quaternion.LookRotation(enemyHead + 
                     (new Vector3(Random.Range(-1f,1f), Random.Range(-1f,1f), Random.Range(-1f,1f))) * 
                         Weapons[WeaponNo].Accuracy - botPos);
-            bot.gameObject.SetActive(true);
+            bullet.gameObject.SetActive(true);
         }
     }
 
