@@ -148,11 +148,10 @@ public class BotWeapon : MonoBehaviour
         {
             Vector3 muzfPos = Weapons[WeaponNo].MuzzleFlashEffect.transform.position;
             bullet.transform.position = muzfPos;
-            Vector3 botPos = muzfPos;
             bullet.transform.rotation = 
                 Quaternion.LookRotation(enemyHead + 
                     (new Vector3(Random.Range(-1f,1f), Random.Range(-1f,1f), Random.Range(-1f,1f))) * 
-                        Weapons[WeaponNo].Accuracy - botPos);
+                        Weapons[WeaponNo].Accuracy - muzfPos);
             bullet.gameObject.SetActive(true);
         }
     }
