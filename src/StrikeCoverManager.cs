@@ -63,10 +63,10 @@ public class StrikeCoverManager : MonoBehaviour
         for (int i = 0; i < AllCovers.Length; i++)
         {
             bool farFromTowers = true;
-            foreach (DefendTower tt in Manager.DefendTowers)
+            foreach (DefendTower tower in Manager.DefendTowers)
             {
-                float dist = (AllCovers[i].transform.position - tt.transform.position).sqrMagnitude;
-                if (dist <= MinDist2TowerSQR && tt.gameObject.activeSelf)
+                float dist = (AllCovers[i].transform.position - tower.transform.position).sqrMagnitude;
+                if (dist <= MinDist2TowerSQR && tower.gameObject.activeSelf)
                     farFromTowers = false;
             }
             if (farFromTowers)
