@@ -62,16 +62,16 @@ public class Loading : MonoBehaviour
         Application.targetFrameRate = 60;
         if (PlayerPrefs.HasKey("Resolution") == false)
             PlayerPrefs.SetInt("Resolution", 2);
-        var ScreenJ = Screen.height;
+        var ScreenHeight = Screen.height;
         if (PlayerPrefs.GetInt("Resolution") == 1)
         {
-            ScreenJ = Mathf.Min(480, ScreenJ);
+            ScreenHeight = Mathf.Min(480, ScreenHeight);
         }
         else if (PlayerPrefs.GetInt("Resolution") == 2)
         {
-            ScreenJ = Mathf.Min(720, ScreenJ);
+            ScreenHeight = Mathf.Min(720, ScreenHeight);
         }
-        Screen.SetResolution((int)((Screen.width / (Screen.height + 0.0f))*ScreenJ), ScreenJ, true);
+        Screen.SetResolution((int)((Screen.width / (Screen.height + 0.0f))*ScreenHeight), ScreenHeight, true);
         foreach (var item in DontDestroyOnExit)
         {
             DontDestroyOnLoad(item);
