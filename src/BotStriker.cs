@@ -796,7 +796,7 @@ public class BotStriker : BotBody {
 			return;
 		}
 
-		if (EngagedChar != null && !((Character)EngagedChar).IsDead)
+		if (EngagedChar != null && !EngagedChar.IsDead)
 		{
 			Shoot();
 

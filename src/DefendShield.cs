@@ -61,7 +61,7 @@ public class DefendShield : MonoBehaviour
     public void Reset( Database.TowerData dbTower, ClientTower tower)
     {
         gameObject.SetActive(true);
-        Hitpoint = dbTower.Healths[(byte)tower.Level];
+        Hitpoint = dbTower.Healths[tower.Level];
         SetLevel = tower.Level;
     }
     public void ApplyDamage(float damage, Vector3 pos, Vector3 normal)
