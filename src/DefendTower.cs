@@ -124,7 +124,7 @@ public class DefendTower : MonoBehaviour
         OverlayEffect.Selected = false;
 
         ClientTower tower = mode == Manager.GameMODE.Build ? Manager.Client.Towers[TowerNo] : Manager.Opponent.Towers[TowerNo];
-        if (tower.ID == ClientTowerID.None || ((byte)tower.ExtraFlags & 1) == 1)
+        if (tower.ID == ClientTowerID.None || (tower.ExtraFlags & ClientBuildingExtraFlags.Repairing) == ClientBuildingExtraFlags.Repairing)
         {
             Deactivate();
             return;
