@@ -14,7 +14,7 @@ public class FragGerenade : MonoBehaviour
 
     void Explode()
     {
-        int eqNo = 2;
+        int eqNo = (int)PlayerData.EquipmentDB.Frag__Grenade;
         float Damage = Database.Equipments[eqNo].Prop1[Manager.Client.Equipments[eqNo - 1].Level];
         float Radius = Database.Equipments[eqNo].Prop2[Manager.Client.Equipments[eqNo - 1].Level];
         Radius *= Radius;
