@@ -53,10 +53,10 @@ public class WidgetATM : MenuWidget
 			lblHurry.gameObject.SetActive (false);
 			lblHurryGoldAmnt.gameObject.SetActive (false);
 			icnGoldHurry.gameObject.SetActive (false);
-			int Capacity = Data.Capacity[(int)ATM.Level];
+			int Capacity = Data.Capacity[ATM.Level];
 			int CurrentAmount = Manager.Session.Func_ATMCurrentAmount ();
 			lblCurrentAmount.text = CurrentAmount.ToString ();
-			prgCurrentAmount.value = (float)CurrentAmount / (float)Capacity;
+			prgCurrentAmount.value = (float)CurrentAmount / Capacity;
 			lblLevel.text = GUIControl.PersianFix (string.Format ("سطح {0}", ATM.Level));
 		} else if (ATM.Condition == ClientItemCondition.Upgrading) {
 			btnCollect.isEnabled = false;
@@ -73,13 +73,13 @@ public class WidgetATM : MenuWidget
 		}
 
 
-		int MaxLevel = ATM.Level >= Data.Capacity.Length - 1 ? (int)ATM.Level : (int)ATM.Level + 1;
+		int MaxLevel = ATM.Level >= Data.Capacity.Length - 1 ? ATM.Level : ATM.Level + 1;
 
-		lblRate.text = Data.Rate [(int)ATM.Level].ToString ();
-		prgRate.value = Data.Rate[(int)ATM.Level] / MaxRate;
+		lblRate.text = Data.Rate [ATM.Level].ToString ();
+		prgRate.value = Data.Rate[ATM.Level] / MaxRate;
 		prgRateNext.value = Data.Rate[MaxLevel] / MaxRate;
-		lblCapacity.text = Data.Capacity [(int)ATM.Level].ToString ();
-		prgCapacity.value = Data.Capacity [(int)ATM.Level] / MaxCapacity;
+		lblCapacity.text = Data.Capacity [ATM.Level].ToString ();
+		prgCapacity.value = Data.Capacity [ATM.Level] / MaxCapacity;
 		prgCapacityNext.value = Data.Capacity [MaxLevel] / MaxCapacity;
 		
 	}

@@ -31,7 +31,7 @@ public class WidgetATMUpgrade : MenuWidget
 		Manager.Session.Func_ATMUpdateCondition ();
 		ClientATM ATM = Manager.Client.ExtraInfo [0].ATM;
 		Database.ATMData Data = ServerClientCommon.Database.ATM;
-		int CurrentLevel = (int)ATM.Level;
+		int CurrentLevel = ATM.Level;
 		int NextLevel = Mathf.Min (CurrentLevel + 1, Data.Capacity.Length - 1);
 		UpgradeCost = Data.UpgradeCost [NextLevel];
 		if (Manager.Client.Money >= UpgradeCost) {

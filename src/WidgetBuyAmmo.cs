@@ -92,7 +92,7 @@ public class WidgetBuyAmmo : MenuWidget
 		if(sldrMain.value < 0.01)
 			AmmoPacksToAdd	= 1;
 		else
-			AmmoPacksToAdd	= (byte)(Mathf.RoundToInt(((float)19) * sldrMain.value + 1) * 2);
+			AmmoPacksToAdd	= (byte)(Mathf.RoundToInt(19f * sldrMain.value + 1) * 2);
 
 		TotalBuyGold = 
 			TotalBuyMoney	= AmmoPacksToAdd * tempAmmoCost;

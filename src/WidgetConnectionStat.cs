@@ -22,7 +22,7 @@ public class WidgetConnectionStat : MenuWidget
 
 		MyPanel.alpha	= ShowPercent;
 
-		int		i	= (int)Mathf.FloorToInt(Time.time / delay) % (Antennas.Length + 1);
+		int		i	= Mathf.FloorToInt(Time.time / delay) % (Antennas.Length + 1);
 
 		for(int j = 0; j < Antennas.Length; j++)
 			Antennas[j].SetActive(false);

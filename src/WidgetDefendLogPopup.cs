@@ -30,7 +30,7 @@ public 	class WidgetDefendLogPopup : MenuWidget
 		base.Show(delay, serializedData);
 
 		// Update nofication
-		WidgetTerrority	widTer = (WidgetTerrority)GUIControl.Me.FindSection<WidgetTerrority>(GUIControl.SECTION.Home);
+		WidgetTerrority	widTer = GUIControl.Me.FindSection<WidgetTerrority>(GUIControl.SECTION.Home);
 		
 		widTer.icnMessageNotification.gameObject.SetActive(true);
 

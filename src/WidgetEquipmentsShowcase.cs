@@ -213,7 +213,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
             prgProp1.gameObject.SetActive(true);
             float val1 = ed.Prop1[ed.Prop1.Length - 1];
             lblProp1.text = ed.Prop1[showedLevel].ToString();
-            prgProp1.value = (float)(ed.Prop1[showedLevel]) / val1;
+            prgProp1.value = ed.Prop1[showedLevel] / val1;
         }
         else
             prgProp1.gameObject.SetActive(false);
@@ -222,7 +222,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
             prgProp2.gameObject.SetActive(true);
             float val2 = ed.Prop2[ed.Prop2.Length - 1];
             lblProp2.text = ed.Prop2[showedLevel].ToString();
-            prgProp2.value = (float)(ed.Prop2[showedLevel]) / val2;
+            prgProp2.value = ed.Prop2[showedLevel] / val2;
         }
         else
             prgProp2.gameObject.SetActive(false);
@@ -231,7 +231,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
             prgProp3.gameObject.SetActive(true);
             float val3 = ed.Prop3[ed.Prop3.Length - 1];
             lblProp3.text = ed.Prop3[showedLevel].ToString();
-            prgProp3.value = (float)(ed.Prop3[showedLevel]) / val3;
+            prgProp3.value = ed.Prop3[showedLevel] / val3;
         }
         else
             prgProp3.gameObject.SetActive(false);
@@ -264,7 +264,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
             lblProp1.color = colOrange;
             sprProp1Foreground.color = colOrange;
             prgProp1.value = Manager.Client.ExtraInfo[0].KevlarPercent / 100f;
-            lblProp1.text = string.Format("{0:N0}", prgProp1.value * ed.Prop2[(int)e.Level]);
+            lblProp1.text = string.Format("{0:N0}", prgProp1.value * ed.Prop2[e.Level]);
 
             if (Manager.Client.ExtraInfo[0].KevlarPercent >= 100)
             {
