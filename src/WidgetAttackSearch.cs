@@ -35,7 +35,7 @@ public class WidgetAttackSearch : MenuWidget
 	void	SearchForOppTutorial()
 	{
 		// Send request to find opp
-		Manager.Session.SendRequest_AtckSrch4Opp((byte)2);
+		Manager.Session.SendRequest_AtckSrch4Opp((byte)Manager.ATTACK_MODE.Tutorial);
 	}
 
 	void Update() 

@@ -45,7 +45,7 @@ public class WidgetChangeName : MenuWidget
 	{
 		base.Update();
 
-		if(0 < lblName.text.Length && lblName.text.Length <= 20)
+		if(0 < lblName.text.Length && lblName.text.Length <= CONSTANTS.ClientNameCnt)
 			btnOK.isEnabled = true;
 		else
 			btnOK.isEnabled = false;

@@ -37,8 +37,8 @@ public class WidgetDefendLogs : MenuWidget
 
         SampleMessage.gameObject.SetActive(true);
 
-        DefendMessageLogs = new GUIMessageLog[15];
-        for (int i = 0; i < 15; i++)
+        DefendMessageLogs = new GUIMessageLog[CONSTANTS.ClientMessagesCnt];
+        for (int i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
         {
             GUIMessageLog tempObj = (Instantiate(SampleMessage.gameObject, SampleMessage.transform.position, SampleMessage.transform.rotation) as GameObject).GetComponent<GUIMessageLog>();
             tempObj.transform.SetParent(SampleMessage.transform.parent);
@@ -157,7 +157,7 @@ public class WidgetDefendLogs : MenuWidget
     public override void UpdateGUIInfo()
     {
         base.UpdateGUIInfo();
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
         {
             DefendMessageLogs[i].UpdateTimeOnly();
             if (Manager.Client.DefenceLogs[i].Revenged == 1)

@@ -239,7 +239,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
         #region Ammo
         lblAmmo.gameObject.SetActive(true);
         btnBuyAmmo.gameObject.SetActive(true);
-        if(CurrentEquiptIndex == 1) // Kevlar
+        if(CurrentEquiptIndex == (int)EquiptID.Kevlar)
         {
             btnBuyAmmo.gameObject.SetActive(false);
             lblAmmo.gameObject.SetActive(false);
@@ -257,7 +257,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
         lblAmmo.text = string.Format("{0:N0}", e.Count);
         #endregion Ammo
 
-        if (CurrentEquiptIndex == 1)
+        if (CurrentEquiptIndex == (int)EquiptID.Kevlar)
         {
             btnCharge.gameObject.SetActive(true);
             btnEquipt.gameObject.SetActive(false);
@@ -277,7 +277,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
                 btnCharge.isEnabled = true;
                 lblChargeCost.gameObject.SetActive(true);
                 lblCharge.gameObject.SetActive(false);
-                Database.EquiptData te = Database.Equipments[1];
+                Database.EquiptData te = Database.Equipments[(int)EquiptID.Kevlar];
                 int cost = Math.Max(Mathf.RoundToInt(te.Prop3[Manager.Client.Equipments[0].Level] * (100 - Manager.Client.ExtraInfo[0].KevlarPercent) * 0.01f), 1);
                 lblChargeCost.text = string.Format("{0:N0}", cost);
             }
@@ -322,7 +322,7 @@ public class WidgetEquipmentsShowcase : MenuWidget
 
     public void btnCharge_Clicked()
     {
-        if (CurrentEquiptIndex == 1)
+        if (CurrentEquiptIndex == (int)EquiptID.Kevlar)
         {
             Manager.Session.SendRequest_EqptChrgKvlr();
         }
