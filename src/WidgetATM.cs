@@ -73,14 +73,14 @@ public class WidgetATM : MenuWidget
 		}
 
 
-		int MaxLevel = ATM.Level >= Data.Capacity.Length - 1 ? ATM.Level : ATM.Level + 1;
+		int NextLevel = ATM.Level >= Data.Capacity.Length - 1 ? ATM.Level : ATM.Level + 1;
 
 		lblRate.text = Data.Rate [ATM.Level].ToString ();
 		prgRate.value = Data.Rate[ATM.Level] / MaxRate;
-		prgRateNext.value = Data.Rate[MaxLevel] / MaxRate;
+		prgRateNext.value = Data.Rate[NextLevel] / MaxRate;
 		lblCapacity.text = Data.Capacity [ATM.Level].ToString ();
 		prgCapacity.value = Data.Capacity [ATM.Level] / MaxCapacity;
-		prgCapacityNext.value = Data.Capacity [MaxLevel] / MaxCapacity;
+		prgCapacityNext.value = Data.Capacity [NextLevel] / MaxCapacity;
 		
 	}
 
