@@ -22,12 +22,12 @@ public class WidgetConnectionStat : MenuWidget
 
 		MyPanel.alpha	= ShowPercent;
 
-		int		i	= Mathf.FloorToInt(Time.time / delay) % (Antennas.Length + 1);
+		int		litCount	= Mathf.FloorToInt(Time.time / delay) % (Antennas.Length + 1);
 
 		for(int j = 0; j < Antennas.Length; j++)
 			Antennas[j].SetActive(false);
 		
-		for(int j = 0; j < i; j++)
+		for(int j = 0; j < litCount; j++)
 			Antennas[j].SetActive(true);
 	}
 }

@@ -211,27 +211,27 @@ public class WidgetEquipmentsShowcase : MenuWidget
         if (ed.Prop1Name != string.Empty)
         {
             prgProp1.gameObject.SetActive(true);
-            float val1 = ed.Prop1[ed.Prop1.Length - 1];
+            float maxProp1 = ed.Prop1[ed.Prop1.Length - 1];
             lblProp1.text = ed.Prop1[showedLevel].ToString();
-            prgProp1.value = ed.Prop1[showedLevel] / val1;
+            prgProp1.value = ed.Prop1[showedLevel] / maxProp1;
         }
         else
             prgProp1.gameObject.SetActive(false);
         if (ed.Prop2Name != string.Empty)
         {
             prgProp2.gameObject.SetActive(true);
-            float val2 = ed.Prop2[ed.Prop2.Length - 1];
+            float maxProp2 = ed.Prop2[ed.Prop2.Length - 1];
             lblProp2.text = ed.Prop2[showedLevel].ToString();
-            prgProp2.value = ed.Prop2[showedLevel] / val2;
+            prgProp2.value = ed.Prop2[showedLevel] / maxProp2;
         }
         else
             prgProp2.gameObject.SetActive(false);
         if (ed.Prop3Name != string.Empty)
         {
             prgProp3.gameObject.SetActive(true);
-            float val3 = ed.Prop3[ed.Prop3.Length - 1];
+            float maxProp3 = ed.Prop3[ed.Prop3.Length - 1];
             lblProp3.text = ed.Prop3[showedLevel].ToString();
-            prgProp3.value = ed.Prop3[showedLevel] / val3;
+            prgProp3.value = ed.Prop3[showedLevel] / maxProp3;
         }
         else
             prgProp3.gameObject.SetActive(false);
@@ -277,8 +277,8 @@ public class WidgetEquipmentsShowcase : MenuWidget
                 btnCharge.isEnabled = true;
                 lblChargeCost.gameObject.SetActive(true);
                 lblCharge.gameObject.SetActive(false);
-                Database.EquiptData te = Database.Equipments[(int)EquiptID.Kevlar];
-                int cost = Math.Max(Mathf.RoundToInt(te.Prop3[Manager.Client.Equipments[0].Level] * (100 - Manager.Client.ExtraInfo[0].KevlarPercent) * 0.01f), 1);
+                Database.EquiptData kevlarData = Database.Equipments[(int)EquiptID.Kevlar];
+                int cost = Math.Max(Mathf.RoundToInt(kevlarData.Prop3[Manager.Client.Equipments[0].Level] * (100 - Manager.Client.ExtraInfo[0].KevlarPercent) * 0.01f), 1);
                 lblChargeCost.text = string.Format("{0:N0}", cost);
             }
         }

@@ -41,9 +41,9 @@ public class WidgetInviteCode : MenuWidget
 
         int clientID = Serialize.InvitationCodeToClientID("#" + str.ToLower());
 
-        var flag = (ClientTasksFlags)Manager.Client.ExtraInfo[0].Tasks[0];
+        var taskFlags = (ClientTasksFlags)Manager.Client.ExtraInfo[0].Tasks[0];
 
-        if ((flag & ClientTasksFlags.InviteRedeem) == ClientTasksFlags.InviteRedeem)
+        if ((taskFlags & ClientTasksFlags.InviteRedeem) == ClientTasksFlags.InviteRedeem)
         {
             GUIControl.Me.ShowToast(strYouUsedInvitationCodeBefore, 1f);
             return;
