@@ -240,9 +240,9 @@ public class WidgetRegions : MenuWidget
                     {
                         btnActiveButton.gameObject.SetActive(true);
                         lblDiscoveryMoneyAmount.gameObject.SetActive(true);
-                        int lockedRegionLevel = ServerClientCommon.Database.Regiondata.DiscoveryCost[SelectedRegionID];
-                        lblDiscoveryMoneyAmount.text = string.Format("{0:N0}", lockedRegionLevel);
-                        if (Manager.Client.Money < lockedRegionLevel)
+                        int discoveryCost = ServerClientCommon.Database.Regiondata.DiscoveryCost[SelectedRegionID];
+                        lblDiscoveryMoneyAmount.text = string.Format("{0:N0}", discoveryCost);
+                        if (Manager.Client.Money < discoveryCost)
                             lblDiscoveryMoneyAmount.color = colNotEnough;
                         else
                             lblDiscoveryMoneyAmount.color = colEnough;

@@ -300,9 +300,9 @@ public class WidgetStrike : MenuWidget
 		PrepareToFinish=false;
 
 		TotalEnemies.Value=0;
-		foreach(DefendTower orcTower in Manager.DefendTowers)
+		foreach(DefendTower enemyTower in Manager.DefendTowers)
 		{
-			if(orcTower.gameObject.activeInHierarchy)TotalEnemies.Value++;
+			if(enemyTower.gameObject.activeInHierarchy)TotalEnemies.Value++;
 		}
 
 		KilledEnemies.Value=0;
@@ -322,12 +322,12 @@ public class WidgetStrike : MenuWidget
 		BombIndicator.gameObject.SetActive(true);
 		SafeIndicator.gameObject.SetActive(true);
 
-		bool anyEnemy=true;
-		foreach(DefendTower orcTower in Manager.DefendTowers)
+		bool noEnemy=true;
+		foreach(DefendTower enemyTower in Manager.DefendTowers)
 		{
-			if(orcTower.gameObject.activeInHierarchy){anyEnemy=false;break;}
+			if(enemyTower.gameObject.activeInHierarchy){noEnemy=false;break;}
 		}
-		if(anyEnemy)
+		if(noEnemy)
 		{
 			TotalEnemies.Value=KilledEnemies.Value=0;
             GUIControl.Me.StrikeHUD.ShowBonusEffect(BonusID.StarCollected);
