@@ -91,9 +91,8 @@ public class WidgetOpponentBase : MenuWidget
             tmpItem.transform.SetParent(SampleTower.transform.parent);
             tmpItem.transform.localScale = SampleTower.transform.localScale;
             tmpItem.transform.localPosition = Vector3.zero;
-            GUIOppBaseTower tmpComponent = tmpItem.GetComponent<GUIOppBaseTower>();
 
-            OppSpriteTowers[i] = tmpComponent;
+            OppSpriteTowers[i] = tmpItem.GetComponent<GUIOppBaseTower>();
         }
         SampleTower.gameObject.SetActive(false);
 

@@ -66,10 +66,8 @@ public class WidgetRanking : MenuWidget
         base.UpdateGUIInfo();
 
         int League = ServerClientCommon.Database.TrophyToLeague(Manager.Client.Trophy);
-        string tmpTrphyName = GUIControl.PersianFix(ServerClientCommon.Database.Leagues[League].Name);
-        lblTrophyName2.text = lblTrophyName.text = tmpTrphyName;
-        string tmpIcnName = string.Format("rank {0}", ServerClientCommon.Database.Leagues[League].Category);
-        icnLeague2.spriteName = icnLeague.spriteName = tmpIcnName;
+        lblTrophyName2.text = lblTrophyName.text = GUIControl.PersianFix(ServerClientCommon.Database.Leagues[League].Name);
+        icnLeague2.spriteName = icnLeague.spriteName = string.Format("rank {0}", ServerClientCommon.Database.Leagues[League].Category);
         icnLeagueShield.spriteName = string.Format("icon shield {0}", ServerClientCommon.Database.Leagues[League].Category);
         if (League != ServerClientCommon.Database.Leagues.Length - 1)
             lblTrophyRange.text = string.Format("{0} - {1}", ServerClientCommon.Database.Leagues[League].MinTrophy, ServerClientCommon.Database.Leagues[League + 1].MinTrophy);

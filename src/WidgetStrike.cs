@@ -529,8 +529,7 @@ public class WidgetStrike : MenuWidget
 		
 		if(BonusEffects.Count!=0 && !SampleBonusEffect.IsActive)
         {
-			BonusEffect tmp = BonusEffects.Dequeue();
-            SampleBonusEffect.Show(tmp.ID);
+            SampleBonusEffect.Show(BonusEffects.Dequeue().ID);
 			
 			if(!BonusAudioSource.isPlaying)BonusAudioSource.Play();
 		}

@@ -35,8 +35,7 @@ public class WidgetTowersShowcase : MenuWidget
         int startPos = 0;
         for (int i = 0; i < ScrollItems.Length; i++)
         {
-            GameObject tempObj = Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject;
-            GUIShowCaseDefenderScrollItem scrollItem = tempObj.GetComponent<GUIShowCaseDefenderScrollItem>();
+            GUIShowCaseDefenderScrollItem scrollItem = (Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject).GetComponent<GUIShowCaseDefenderScrollItem>();
             scrollItem.gameObject.SetActive(true);
             scrollItem.transform.SetParent(SampleScrollItem.transform.parent);
             scrollItem.transform.localScale = SampleScrollItem.transform.localScale;

@@ -86,8 +86,7 @@ public class WidgetWeaponShowcase : MenuWidget
         int startPos = 0;
         for (int i = 0; i < ScrollItems.Length; i++)
         {
-            GameObject tempObj = Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject;
-            GUIShowCaseWeaponScrollItem scrollItem = tempObj.GetComponent<GUIShowCaseWeaponScrollItem>();
+            GUIShowCaseWeaponScrollItem scrollItem = (Instantiate(SampleScrollItem.gameObject, SampleScrollItem.transform.position, SampleScrollItem.transform.rotation) as GameObject).GetComponent<GUIShowCaseWeaponScrollItem>();
             scrollItem.gameObject.SetActive(true);
             scrollItem.transform.SetParent(SampleScrollItem.transform.parent);
             scrollItem.transform.localScale = SampleScrollItem.transform.localScale;
