@@ -57,7 +57,7 @@ public class WidgetOpponentBase : MenuWidget
     private int DesBottomPartialAdd = -168;
     private int InitValueTop;
     private GUIOppBaseStrikerItem[] StrikerItems;
-    private GUIOppBaseTower[] OppSpriteTowers = new GUIOppBaseTower[20];
+    private GUIOppBaseTower[] OppSpriteTowers = new GUIOppBaseTower[CONSTANTS.ClientTowersCnt];
 
     private void Start()
     {
@@ -162,7 +162,7 @@ public class WidgetOpponentBase : MenuWidget
         //OppBase
         BaseTexture.mainTexture = opp.Texture;
 
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < CONSTANTS.ClientTowersCnt; i++)
         {
             //Init and Clear
             OppSpriteTowers[i].gameObject.SetActive(false);

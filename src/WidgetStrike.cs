@@ -84,7 +84,7 @@ public class WidgetStrike : MenuWidget
 	public GUIOppBaseTower SampleBombIcon;
 	public GUIOppBaseTower SampleSafeIcon;
 	public GUIOppBaseTower SampleBotIcon;
-	GUIOppBaseTower[] EnemyIcons=new GUIOppBaseTower[20];
+	GUIOppBaseTower[] EnemyIcons=new GUIOppBaseTower[CONSTANTS.ClientTowersCnt];
 	GUIOppBaseTower[] BotIcons=new GUIOppBaseTower[3];
 
 	UIWidget LeftContainer;
@@ -148,7 +148,7 @@ public class WidgetStrike : MenuWidget
 		SampleEnemyIcon.gameObject.SetActive(true);
 		SampleBotIcon.gameObject.SetActive(true);
 		
-		for(int i=0;i<20;i++)
+		for(int i=0;i<CONSTANTS.ClientTowersCnt;i++)
 		{
 			GameObject obj=Instantiate(SampleEnemyIcon.gameObject,SampleEnemyIcon.transform.localPosition,SampleEnemyIcon.transform.rotation) as GameObject;
 			obj.transform.SetParent(SampleEnemyIcon.transform.parent);
@@ -189,7 +189,7 @@ public class WidgetStrike : MenuWidget
 		oppBase=GUIControl.Me.FindSection<WidgetOpponentBase>(GUIControl.SECTION.OppBase).OpponentBases[Manager.Opponent.RegionID-1];
 		BaseTexture.mainTexture=oppBase.Texture;
 		
-		for(int tID=0;tID<20;tID++)
+		for(int tID=0;tID<CONSTANTS.ClientTowersCnt;tID++)
 		{
 			EnemyIcons[tID].gameObject.SetActive(false);
 			ClientTower tower=Manager.Opponent.Towers[tID];
@@ -351,7 +351,7 @@ public class WidgetStrike : MenuWidget
 	{
 		base.UpdateGUIInfo();
 
-		for(int tID=0;tID<20;tID++)
+		for(int tID=0;tID<CONSTANTS.ClientTowersCnt;tID++)
 		{
 			if(Manager.DefendTowers[tID].TerroristBot.IsDead)
 			{
