@@ -46,12 +46,12 @@ public class WidgetSinglePlayerInfo : MenuWidget
         GUIMissionIcon SPmission = GUIControl.Me.FindSection<WidgetAttack>(GUIControl.SECTION.AttackInit).Missions[MissionNo - 1];
         ServerClientCommon.Serialize.LoadEmbedClientFromASCII(Manager.Opponent, SPmission.MissionData.text);
         Manager.Opponent.ClientID = -2;
-        if (((byte)Manager.Client.ExtraInfo[0].SinglePlayerMissions[MissionNo - 1] & 2) != 2)
+        if ((Manager.Client.ExtraInfo[0].SinglePlayerMissions[MissionNo - 1] & ServerClientCommon.ClientSinglePlayerFlags.LootTaken) != ServerClientCommon.ClientSinglePlayerFlags.LootTaken)
             Manager.Opponent.Money = (int)(ServerClientCommon.Database.SinglePlayerMissions.MissionLoots[MissionNo] / ServerClientCommon.Database.LootPercent);
         else
             Manager.Opponent.Money = 0;
         string strOppName = ServerClientCommon.Database.SinglePlayerMissions.MissionNames[MissionNo];
-        Manager.Opponent.Name = new char[20];
+        Manager.Opponent.Name = new char[ServerClientCommon.CONSTANTS.ClientNameCnt];
         for (int i = 0; i < strOppName.Length && i < Manager.Opponent.Name.Length; i++)
             Manager.Opponent.Name[i] = strOppName[i];
         GUIControl.Me.GoToSection(GUIControl.SECTION.OppBase, string.Empty);
