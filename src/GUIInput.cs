@@ -13,7 +13,6 @@ public class GUIInput : MonoBehaviour {
     }
     public void ShowText()
     {
-        string temp = Input.value;
-        ShowLable.text = GUIControl.PersianFix(temp);
+        ShowLable.text = GUIControl.PersianFix(Input.value);
     }
 }
