@@ -51,7 +51,7 @@ public class GUIHitmanager : MonoBehaviour
     void Update()
     {
         FPSPlayer player = PlayerAssets.Me.FPSPlayerComponent;
-        float HitFraction = ((float)player.HitPoints.Value) / player.MaxHitPoints.Value;
+        float HitFraction = player.HitPoints.Value / player.MaxHitPoints.Value;
         if (HitFraction < 0.5f)
         {
             BloodMain.gameObject.SetActive(true);
