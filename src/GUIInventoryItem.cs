@@ -18,7 +18,7 @@ public class GUIInventoryItem : MonoBehaviour {
 	public ServerClientCommon.ClientTowerID TowerID {
 		get { return _TowerID; }
 		set { _TowerID = value;
-			if ((byte)TowerID==0) {
+			if (TowerID==ServerClientCommon.ClientTowerID.None) {
 				icnBackMain.gameObject.SetActive(false);
 				icnBackDiabled.gameObject.SetActive(true);
 				btnItem.isEnabled=false;

@@ -61,7 +61,7 @@ public class GUIOppBaseStrikerItem : MonoBehaviour {
 		upgUpgrading.gameObject.SetActive(false);
 		Manager.Session.Func_StrkUpdateCondition(StrikerID);
 
-		if (((byte)clnStriker.Condition==0) || ((clnStriker.Condition == ServerClientCommon.ClientItemCondition.Ready) && (clnStriker.RankLvl==0))) {
+		if ((clnStriker.Condition == ServerClientCommon.ClientItemCondition.Locked) || ((clnStriker.Condition == ServerClientCommon.ClientItemCondition.Ready) && (clnStriker.RankLvl==0))) {
 			IsEnabled = false;
 		}
 		else {

@@ -56,7 +56,7 @@ public class GUIRegionsScrollItem : MonoBehaviour {
 					icnHome.gameObject.SetActive(false);
 				}
 			}
-			else if ((byte)Manager.Client.Regions[RegionID-1].Condition == 0) {
+			else if (Manager.Client.Regions[RegionID-1].Condition == ServerClientCommon.ClientItemCondition.Locked) {
 				icnLock.gameObject.SetActive(true);
 				icnHome.gameObject.SetActive(false);
 			}
