@@ -42,21 +42,21 @@ public class GUIDailyRewardBig : MonoBehaviour {
 	public void btnCloseBox_Clicked() {
 		lblIntro.gameObject.SetActive(false);
 
-		int msg; byte res;
-		Manager.Session.SendRequest_ShpDayRewrd(out msg, out res);
+		int amount; byte type;
+		Manager.Session.SendRequest_ShpDayRewrd(out amount, out type);
 
 		ClosedBox.SetActive(false);
 		OpenedBox.SetActive(true);
 
 		btnOK.gameObject.SetActive(true);
-		lblRewardAmount.text = string.Format("{0:N0}", msg);
+		lblRewardAmount.text = string.Format("{0:N0}", amount);
 		lblRewardAmount.gameObject.SetActive(true);
 
-		if (res == 0) {
+		if (type == 0) {
 			icnGold.gameObject.SetActive(false);
 			icnMoney.gameObject.SetActive(true);
 		}
-		else if (res == 1) {
+		else if (type == 1) {
 			icnGold.gameObject.SetActive(true);
 			icnMoney.gameObject.SetActive(false);
 		}
