@@ -44,11 +44,11 @@ public class GUIDailyRewardSmall : MonoBehaviour {
 			lblRewardIsReady.gameObject.SetActive(false);
 			lblRewardTime.gameObject.SetActive(true);
 			
-			int val1 = remTm / 3600;
-			int val2 = (remTm - val1 * 3600) / 60;
-			int val3 = remTm - val1 * 3600 - val2 * 60;
+			int hours = remTm / 3600;
+			int minutes = (remTm - hours * 3600) / 60;
+			int seconds = remTm - hours * 3600 - minutes * 60;
 			
-			lblRewardTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", val1, val2, val3);
+			lblRewardTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hours, minutes, seconds);
 		}
 	}
 
