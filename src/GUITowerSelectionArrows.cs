@@ -26,9 +26,9 @@ public class GUITowerSelectionArrows : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
-        float TempTime = SizeMultiplier * AnimCurve.Evaluate(Time.time * TimeMultiplier);
+        float offset = SizeMultiplier * AnimCurve.Evaluate(Time.time * TimeMultiplier);
 
         for (int i = 0; i < Arrows.Length; i++)
-            Arrows[i].localPosition = InitPoses[i] + TempTime * Directions[i];
+            Arrows[i].localPosition = InitPoses[i] + offset * Directions[i];
 	}
 }
