@@ -80,9 +80,9 @@ public class GUIShowCaseEquipmentScrollItem : MonoBehaviour
         
     }
 
-    public void Initialize(int weaponID)
+    public void Initialize(int equiptID)
     {
-        EquiptID = weaponID;
+        EquiptID = equiptID;
 
         Manager.Session.Func_EqptUpdateCondition(EquiptID);
 
