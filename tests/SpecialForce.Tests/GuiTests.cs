@@ -60,7 +60,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job5_TopBarShowsGoldAndEnergy()
+    public void TopBarShowsGoldAndEnergy()
     {
         Home();
         Assert.True(TestGame.RunUntil(() => Gui.TopWidget.gameObject.activeInHierarchy && Gui.lblGold.text == "100", 2));
@@ -71,7 +71,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job10_SoldierBoughtThroughUpgradePopup()
+    public void SoldierBoughtThroughUpgradePopup()
     {
         Home();
         Go(SECTION.HeadQuarter);
@@ -95,7 +95,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job11_WeaponBoughtThenUpgradeNeedsMoney()
+    public void WeaponBoughtThenUpgradeNeedsMoney()
     {
         Home();
         Go(SECTION.Pistol, "#2");
@@ -110,7 +110,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job12_EquipmentBoughtFreeThenUpgradeNeedsGold()
+    public void EquipmentBoughtFreeThenUpgradeNeedsGold()
     {
         Home();
         Go(SECTION.Equipts, "#2");
@@ -137,7 +137,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job13_WeaponAmmoCostsMoney()
+    public void WeaponAmmoCostsMoney()
     {
         Home();
         Go(SECTION.Pistol, "#1");
@@ -156,7 +156,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job14_LoadoutLeadsToWeaponAndEquipsSlot()
+    public void LoadoutLeadsToWeaponAndEquipsSlot()
     {
         Home();
         Go(SECTION.HeadQuarter);
@@ -174,7 +174,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job15_16_AtmCollectUpgradeAndHurry()
+    public void AtmCollectUpgradeAndHurry()
     {
         Home();
         Go(SECTION.ATM);
@@ -208,7 +208,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job17_BuyGoldFailsUnpaid()
+    public void BuyGoldFailsUnpaid()
     {
         Home();
         Popup(POPUP.BuyGold, "Gold", Gui.BuyGold);
@@ -226,7 +226,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job18_ExchangeGoldForMoney()
+    public void ExchangeGoldForMoney()
     {
         Home();
         Popup(POPUP.BuyGold, "Money", Gui.BuyGold);
@@ -244,7 +244,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job19_FillEnergyWithGoldAndNoAd()
+    public void FillEnergyWithGoldAndNoAd()
     {
         Home();
         Manager.Client.ExtraInfo[0].EnergyTime = Manager.CurrentTimeRough;  // spent
@@ -270,7 +270,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job20_ShieldBoughtForGold()
+    public void ShieldBoughtForGold()
     {
         Home();
         Gui.Terrority.btnGuards_Clicked();
@@ -288,7 +288,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job25_RegionDiscoveryNeedsMoneyAndSwitchReloadsBase()
+    public void RegionDiscoveryNeedsMoneyAndSwitchReloadsBase()
     {
         Home();
         Go(SECTION.Regions);
@@ -315,7 +315,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job35_37_SettingsSwitchesAreKept()
+    public void SettingsSwitchesAreKept()
     {
         Home();
         Go(SECTION.Setting);
@@ -331,7 +331,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job39_GooglePlaySyncFailsWithoutSignIn()
+    public void GooglePlaySyncFailsWithoutSignIn()
     {
         Home();
         Go(SECTION.Setting);
@@ -345,7 +345,7 @@ public class GuiTests : IDisposable
     // a new player's tutorial, as the GUI scene holds it: the greeting, the name step, which sends a name only, the search,
     // the opponent's base and the strike's steps
     [Fact]
-    public void Job40_TutorialGreetsTakesTheNameAndLeadsTheStrike()
+    public void TutorialGreetsTakesTheNameAndLeadsTheStrike()
     {
         Home();
         GUITutorial tutorial = Manager.Me.Tutotial;
@@ -392,7 +392,7 @@ public class GuiTests : IDisposable
     }
 
     [Fact]
-    public void Job43_LevelAndLeagueUpCelebrated()
+    public void LevelAndLeagueUpCelebrated()
     {
         Home();
         Manager.Client.XP = Database.LevelToXP(3);

@@ -316,7 +316,7 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void Job30_SinglePlayerMission_OnlyTheFirstIsOpen_ItsEndIsSentAsAtckSPFin()
+    public void SinglePlayerMission_OnlyTheFirstIsOpen_ItsEndIsSentAsAtckSPFin()
     {
         TestGame.Boot();
         List<string> log = ServerLog();
@@ -341,7 +341,7 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void Job31_ViewTheOpponentBaseAndLaunchTheAttack()
+    public void ViewTheOpponentBaseAndLaunchTheAttack()
     {
         List<string> log = LaunchAttack();
         Assert.True(TestGame.RunUntil(() => Received(log, CONSTANTS.PcktID.AtckMPStart), 5));
@@ -351,7 +351,7 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void Job32_LoadTheOpponentBaseAndRunTheStrikeIntro()
+    public void LoadTheOpponentBaseAndRunTheStrikeIntro()
     {
         LaunchAttack();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.StrikeBegin), 30));
@@ -366,7 +366,7 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void Job33_TheStrike_ButtonsTimerTeamAndTimeOut()
+    public void TheStrike_ButtonsTimerTeamAndTimeOut()
     {
         StartStrike();
         WidgetStrike hud = GUIControl.Me.StrikeHUD;
@@ -397,7 +397,7 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void Job34_StrikeEnded_ResultsSentShownAndBackHome()
+    public void StrikeEnded_ResultsSentShownAndBackHome()
     {
         List<string> log = StartStrike();
         WidgetStrike hud = GUIControl.Me.StrikeHUD;
@@ -429,7 +429,7 @@ public class StrikeTests : IDisposable
     }
 
     [Fact]
-    public void Job37_ControlSettings_SensitivityAndAutoTrigger()
+    public void ControlSettings_SensitivityAndAutoTrigger()
     {
         TestGame.Boot();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Home), 60));
