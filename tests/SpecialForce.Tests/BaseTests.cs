@@ -161,7 +161,7 @@ public class BaseTests
         }
     }
 
-    // Job 7 on the touch screen: a touch selects the bomb, a drag from it moves it under the finger with the camera
+    // On the touch screen: a touch selects the bomb, a drag from it moves it under the finger with the camera
     // still, and the drop sends the layout to the server.
     [Fact]
     public void DraggingTheBombMovesItAndTheServerKeepsIt()

@@ -9,7 +9,7 @@ public class PlayerTests : IDisposable
         TestGame.Stop();
     }
 
-    // Job 1 through the player's own scenes: a new user's sign-in fails, the GUI scene loads, the splash shows,
+    // Through the player's own scenes: a new user's sign-in fails, the GUI scene loads, the splash shows,
     // and with the server stand-in the new account is made and the game reaches Home.
     [Fact]
     public void BootShowsSplashThenReachesHome()

@@ -255,7 +255,7 @@ public class StrikeTests : IDisposable
         Assert.True(rifle.ammo < 100 - clip);
     }
 
-    #region Jobs: through the game as the player runs it
+    #region Through the game as the player runs it
 
     static bool At(GUIControl.SECTION section)
     {
@@ -283,7 +283,7 @@ public class StrikeTests : IDisposable
         TestGame.Boot();
         List<string> log = ServerLog();
         Assert.True(TestGame.RunUntil(() => At(GUIControl.SECTION.Home), 60));
-        // the team: the first striker bought and hurried (job 10)
+        // the team: the first striker bought and hurried
         Manager.Session.SendRequest_StrkUpgrade(1, 0);
         Manager.Session.SendRequest_StrkHurry(1);
         GUIControl.Me.GoToSection(GUIControl.SECTION.AttackInit, string.Empty);
