@@ -167,8 +167,8 @@ public class SessionJobTests
         int attacker = Manager.Client.ClientID;
         Manager.Session.SendRequest_AtckSrch4Opp(0);
         Assert.True(TestGame.RunUntil(() => Manager.Opponent.ClientID == int.Parse(id), 5));
-        int a, b, c, d;
-        Manager.Session.SendRequest_AtckMPFin(0, 0, 0, 0, 100, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 0, out a, out b, out c, out d);
+        int percent, lootMoney, totalMoney, trophyChange;
+        Manager.Session.SendRequest_AtckMPFin(0, 0, 0, 0, 100, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 0, out percent, out lootMoney, out totalMoney, out trophyChange);
         Soomla.KeyValueStorage.SetValue("ClntID", id);
         Soomla.KeyValueStorage.SetValue("ClntCD", code);
         Restart();
