@@ -20,7 +20,7 @@ public static class TestGame
         EngineLoop.Reset();
         PlayerPrefs.DeleteAll();
         RestoreStatics();
-        server = new GameServer.Server(11000);
+        server = new GameServer.Server(ServerClientCommon.CONSTANTS.Port);
         server.Start();
         Scenes.RegisterAll();
         SceneManager.LoadScene("Loading");
