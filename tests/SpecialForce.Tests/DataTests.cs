@@ -38,9 +38,9 @@ public class DataTests
             c.Strikers[i] = new ClientStriker { RankLvl = (byte)i, WeaponLvl = 2, KevlarLvl = 3, Condition = ClientItemCondition.Healing, LastTime = -i };
             c.Regions[i] = new ClientRegion { Condition = (ClientItemCondition)(i % 3), LastTime = i * 7 };
         }
-        for (int i = 0; i < 45; i++)
+        for (int i = 0; i < CONSTANTS.ClientWeaponsCnt; i++)
             c.Weapons[i] = new ClientWeapon { Level = (byte)(i % 6), Condition = ClientItemCondition.Ready, LastTime = i, Ammo = 2000000u + (uint)i };
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
             c.DefenceLogs[i] = new ClientMessageLogs { ReplyID = i, FstBot = new ClientLogBot { ID = 1, Level = 2 }, SecBot = new ClientLogBot { ID = 3, Level = 4 },
                 ThrBot = new ClientLogBot { ID = 0, Level = 0 }, Percent = 61, AttackerClientID = i == 14 ? -1 : i * 11, TrophyChange = 128 - 12,
                 MoneyChange = -500, AttackTime = 31536000, Revenged = 1 };
@@ -130,7 +130,7 @@ public class DataTests
         Serialize.LoadEmbedClientFromASCII(dst, Encoding.UTF8.GetString(ms.ToArray()));
         Assert.Equal(new object[] { -1, 321, src.RegionID, src.ExtraInfo[0].BombPos, src.ExtraInfo[0].SafePos },
             new object[] { dst.ClientID, dst.Trophy, dst.RegionID, dst.ExtraInfo[0].BombPos, dst.ExtraInfo[0].SafePos });
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < CONSTANTS.ClientTowersCnt; i++)
         {
             ClientTower s = src.Towers[i], d = dst.Towers[i];
             Assert.Equal(i % 2 == 1 ? ClientTowerID.None : s.ID, d.ID);

@@ -75,8 +75,8 @@ public class StrikeTests : IDisposable
         w.Rig.Initialize();
         w.Rig.FPSPlayerComponent.LoadDataFromServer();
 
-        Manager.DefendTowers = new DefendTower[20];
-        for (int i = 0; i < 20; i++)
+        Manager.DefendTowers = new DefendTower[CONSTANTS.ClientTowersCnt];
+        for (int i = 0; i < CONSTANTS.ClientTowersCnt; i++)
         {
             GameObject obj = UnityEngine.Object.Instantiate(manager.SampleDefendTower.gameObject, new Vector3(10 * i, 0, 20), Quaternion.identity) as GameObject;
             DefendTower tower = Manager.DefendTowers[i] = obj.GetComponent<DefendTower>();
