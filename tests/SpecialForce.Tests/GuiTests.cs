@@ -63,7 +63,7 @@ public class GuiTests : IDisposable
     public void TopBarShowsGoldAndEnergy()
     {
         Home();
-        Assert.True(TestGame.RunUntil(() => Gui.TopWidget.gameObject.activeInHierarchy && Gui.lblGold.text == "100", 2));
+        Assert.True(TestGame.RunUntil(() => Gui.TopWidget.gameObject.activeInHierarchy && Gui.lblGold.text == Database.StartGold.ToString(), 2));
         int capacity = Database.EnergyCapacity(Manager.Client.XP);
         Assert.Equal((float)Manager.Session.Func_EnergyCurrentAmount() / capacity, Gui.TopWidget.prgEnergy.fillAmount);
         TestGame.Tap("btnEnergy");  // full: nothing to fill
