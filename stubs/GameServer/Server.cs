@@ -37,7 +37,7 @@ namespace GameServer
         private int NextSessionNo = 1;
         private byte Sequence;
 
-        public Server(int port = 11000)
+        public Server(int port = CONSTANTS.Port)
         {
             Port = port;
         }
@@ -287,9 +287,9 @@ namespace GameServer
         // mode: Manager.ATTACK_MODE (0 another player not under a shield, 1 the player's own base, 2 tutorial: none)
         private Account Search(Account searcher, byte mode)
         {
-            if (mode == 1)
+            if (mode == (byte)Manager.ATTACK_MODE.Self)
                 return searcher;
-            if (mode == 2)
+            if (mode == (byte)Manager.ATTACK_MODE.Tutorial)
                 return null;
             int now = Now;
             Account[] candidates = Accounts.Values.Where(a => a != searcher && a.Client.ShieldFinishTime <= now).ToArray();
