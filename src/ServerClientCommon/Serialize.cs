@@ -493,7 +493,7 @@ namespace ServerClientCommon
             SrlzShort(b_opponent, client.ExtraInfo[0].SafePos.X, ref idx);
             SrlzShort(b_opponent, client.ExtraInfo[0].SafePos.Y, ref idx);
             SrlzShort(b_opponent, client.ExtraInfo[0].SafePos.Z, ref idx);
-            SrlzByte(b_opponent, (byte)defendLogID, ref idx);
+            SrlzByte(b_opponent, defendLogID, ref idx);
             return b_opponent;
         }
 
