@@ -566,29 +566,29 @@ namespace ServerClientCommon
             embedClient.AllocateAdditionalInfo();
            
             embedClient.ClientID = -1;
-            var spaceChars = new char[] { '\n' };
-            string[] tempStr = clientFileString.Split(spaceChars);
+            var lineSeparators = new char[] { '\n' };
+            string[] lines = clientFileString.Split(lineSeparators);
             string[] substr;
-            var spaceChars2 = new char[] { ';' };
-            substr = tempStr[0].Split(spaceChars2);
+            var fieldSeparators = new char[] { ';' };
+            substr = lines[0].Split(fieldSeparators);
             embedClient.Trophy = Int32.Parse(substr[1]);
                                
-            substr = tempStr[1].Split(spaceChars2);
+            substr = lines[1].Split(fieldSeparators);
             embedClient.RegionID = byte.Parse(substr[1]);
             
-            substr = tempStr[2].Split(spaceChars2);
+            substr = lines[2].Split(fieldSeparators);
             embedClient.ExtraInfo[0].BombPos.X = Int16.Parse(substr[1]);
             embedClient.ExtraInfo[0].BombPos.Y = Int16.Parse(substr[2]);
             embedClient.ExtraInfo[0].BombPos.Z = Int16.Parse(substr[3]);
             
-            substr = tempStr[3].Split(spaceChars2);
+            substr = lines[3].Split(fieldSeparators);
             embedClient.ExtraInfo[0].SafePos.X = Int16.Parse(substr[1]);
             embedClient.ExtraInfo[0].SafePos.Y = Int16.Parse(substr[2]);
             embedClient.ExtraInfo[0].SafePos.Z = Int16.Parse(substr[3]);
             
             for (int i = 0; i < 20; ++i)
             {
-                substr = tempStr[i + 4].Split(spaceChars2);
+                substr = lines[i + 4].Split(fieldSeparators);
                 embedClient.Towers[i].ID = (ClientTowerID)(byte.Parse(substr[1]));
                 embedClient.Towers[i].Level = byte.Parse(substr[3]);
                 embedClient.Towers[i].Position.X = Int16.Parse(substr[5]);
