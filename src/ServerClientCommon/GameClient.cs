@@ -7,7 +7,7 @@ namespace ServerClientCommon
         public int ClientID;
         public int ClientCode;
         public ClientCondition ClientCond = ClientCondition.Free;
-        public char[] Name = new char[20];
+        public char[] Name = new char[CONSTANTS.ClientNameCnt];
         public ClientFlags ClientFlags;
         public byte ProfilePicture;
         public int XP;
@@ -35,17 +35,17 @@ namespace ServerClientCommon
         public void AllocateAdditionalInfo()
         {
             ExtraInfo = new ClientExtraInfo[1];
-            ExtraInfo[0].SinglePlayerMissions = new ClientSinglePlayerFlags[150];
-            ExtraInfo[0].Tasks = new int[32];
+            ExtraInfo[0].SinglePlayerMissions = new ClientSinglePlayerFlags[CONSTANTS.ClientSnglPlyrCnt];
+            ExtraInfo[0].Tasks = new int[CONSTANTS.ClientTasksCnt];
             ExtraInfo[0].OneSignalUserID = new byte[16];
-            Towers = new ClientTower[20];
-            Traps = new ClientTrap[20];
-            Strikers = new ClientStriker[10];
-            Weapons = new ClientWeapon[45];
-            Equipments = new ClientEquipment[20];
-            Regions = new ClientRegion[10];
-            DefenceLogs = new ClientMessageLogs[15];
-            AttackLogs = new ClientMessageLogs[15];
+            Towers = new ClientTower[CONSTANTS.ClientTowersCnt];
+            Traps = new ClientTrap[CONSTANTS.ClientTrapsCnt];
+            Strikers = new ClientStriker[CONSTANTS.ClientStrikersCnt];
+            Weapons = new ClientWeapon[CONSTANTS.ClientWeaponsCnt];
+            Equipments = new ClientEquipment[CONSTANTS.ClientEquipmntCnt];
+            Regions = new ClientRegion[CONSTANTS.ClientRegionsCnt];
+            DefenceLogs = new ClientMessageLogs[CONSTANTS.ClientMessagesCnt];
+            AttackLogs = new ClientMessageLogs[CONSTANTS.ClientMessagesCnt];
         }
 
         public void DeallocateAdditionalInfo()
