@@ -9,7 +9,7 @@ namespace ServerClientCommon
         public static byte[] SerializeBasicInfo(GameClient client)
         {
             int idx = 0;
-            byte[] b_basicInfo = new byte[80];
+            byte[] b_basicInfo = new byte[CONSTANTS.DBBasicInfoLength];
             
             SrlzInt(b_basicInfo, client.ClientID, ref idx);
             SrlzInt(b_basicInfo, client.ClientCode, ref idx);
@@ -17,7 +17,7 @@ namespace ServerClientCommon
             SrlzByte(b_basicInfo, (byte)client.ClientFlags, ref idx);
             SrlzByte(b_basicInfo, client.ProfilePicture, ref idx);
             
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientNameCnt; i++)
             {
                 SrlzChar(b_basicInfo, client.Name[i], ref idx);
             }
@@ -43,7 +43,7 @@ namespace ServerClientCommon
             client.ClientCond = (ClientCondition)DeSrlzByte(byteArray, ref idx);
             client.ClientFlags = (ClientFlags)DeSrlzByte(byteArray, ref idx);
             client.ProfilePicture = DeSrlzByte(byteArray, ref idx);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientNameCnt; i++)
             {
                 client.Name[i] = DeSrlzChar(byteArray, ref idx);
             }
@@ -60,7 +60,7 @@ namespace ServerClientCommon
         public static byte[] SerializeExtraInfo(GameClient client)
         {
             int idx = 0;
-            byte[] b_additionalInfo = new byte[330];
+            byte[] b_additionalInfo = new byte[CONSTANTS.DBExtraInfoLength];
             
             SrlzShort(b_additionalInfo, client.ExtraInfo[0].BombPos.X, ref idx);
             SrlzShort(b_additionalInfo, client.ExtraInfo[0].BombPos.Y, ref idx);
@@ -72,7 +72,7 @@ namespace ServerClientCommon
             SrlzUShort(b_additionalInfo, client.ExtraInfo[0].SuccesfulAttacks, ref idx);
             SrlzUShort(b_additionalInfo, client.ExtraInfo[0].SuccesfulDefences, ref idx);
 
-            for (int i = 0; i < 150; i++)
+            for (int i = 0; i < CONSTANTS.ClientSnglPlyrCnt; i++)
             {
                 SrlzByte(b_additionalInfo, (byte)client.ExtraInfo[0].SinglePlayerMissions[i], ref idx);
             }
@@ -83,7 +83,7 @@ namespace ServerClientCommon
             SrlzByte(b_additionalInfo, client.ExtraInfo[0].EquiptSlot2, ref idx);
             SrlzByte(b_additionalInfo, client.ExtraInfo[0].KevlarPercent, ref idx);
 
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < CONSTANTS.ClientTasksCnt; i++)
             {
                 SrlzInt(b_additionalInfo, client.ExtraInfo[0].Tasks[i], ref idx);
             }
@@ -118,7 +118,7 @@ namespace ServerClientCommon
             client.ExtraInfo[0].SuccesfulAttacks = DeSrlzUShort(byteArray, ref idx);
             client.ExtraInfo[0].SuccesfulDefences = DeSrlzUShort(byteArray, ref idx);
             
-            for (int i = 0; i < 150; i++)
+            for (int i = 0; i < CONSTANTS.ClientSnglPlyrCnt; i++)
             {
                 client.ExtraInfo[0].SinglePlayerMissions[i] = (ClientSinglePlayerFlags)DeSrlzByte(byteArray, ref idx);
             }
@@ -129,7 +129,7 @@ namespace ServerClientCommon
             client.ExtraInfo[0].EquiptSlot2 = DeSrlzByte(byteArray, ref idx);
             client.ExtraInfo[0].KevlarPercent = DeSrlzByte(byteArray, ref idx);
             
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; i < CONSTANTS.ClientTasksCnt; i++)
             {
                 client.ExtraInfo[0].Tasks[i] = DeSrlzInt(byteArray, ref idx);
             }
@@ -151,10 +151,10 @@ namespace ServerClientCommon
         public static byte[] SerializeTowers(GameClient client)
         {
             int idx = 0;
-            byte[] b_towers = new byte[300];
+            byte[] b_towers = new byte[CONSTANTS.DBTowersLength];
             ClientTower cTower;
 
-            for (byte i = 0; i < 20; i++)
+            for (byte i = 0; i < CONSTANTS.ClientTowersCnt; i++)
             {
                 cTower = client.Towers[i];
                 SrlzByte(b_towers, (byte)cTower.ID, ref idx);
@@ -176,7 +176,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientTower cTower;
-            for (byte i = 0; i < 20; i++)
+            for (byte i = 0; i < CONSTANTS.ClientTowersCnt; i++)
             {
                 cTower = new ClientTower();
                 cTower.ID = (ClientTowerID)DeSrlzByte(byteArray, ref idx);
@@ -195,10 +195,10 @@ namespace ServerClientCommon
         public static byte[] SerializeTraps(GameClient client)
         {
             int idx = 0;
-            byte[] b_traps = new byte[200];
+            byte[] b_traps = new byte[CONSTANTS.DBTrapsLength];
             ClientTrap cTrap;
             
-            for (byte i = 0; i < 20; i++)
+            for (byte i = 0; i < CONSTANTS.ClientTrapsCnt; i++)
             {
                 cTrap = client.Traps[i];
                 SrlzByte(b_traps, (byte)cTrap.ID, ref idx);
@@ -217,7 +217,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientTrap cTrap;
-            for (byte i = 0; i < 20; i++)
+            for (byte i = 0; i < CONSTANTS.ClientTrapsCnt; i++)
             {
                 cTrap = new ClientTrap();
                 cTrap.ID = (ClientTrapID)DeSrlzByte(byteArray, ref idx);
@@ -235,10 +235,10 @@ namespace ServerClientCommon
         public static byte[] SerializeStrikers(GameClient client)
         {
             int idx = 0;
-            byte[] b_strikers = new byte[80];
+            byte[] b_strikers = new byte[CONSTANTS.DBStrikersLength];
             ClientStriker cStriker;
             
-            for (byte i = 0; i < 10; i++)
+            for (byte i = 0; i < CONSTANTS.ClientStrikersCnt; i++)
             {
                 cStriker = client.Strikers[i];
                 SrlzByte(b_strikers, cStriker.RankLvl, ref idx);
@@ -255,7 +255,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientStriker cStriker;
-            for (byte i = 0; i < 10; i++)
+            for (byte i = 0; i < CONSTANTS.ClientStrikersCnt; i++)
             {
                 cStriker = new ClientStriker();
                 cStriker.RankLvl = DeSrlzByte(byteArray, ref idx);
@@ -270,10 +270,10 @@ namespace ServerClientCommon
          public static byte[] SerializeWeapons(GameClient client)
         {
             int idx = 0;
-            byte[] b_weapons = new byte[450];
+            byte[] b_weapons = new byte[CONSTANTS.DBWeaponsLength];
             ClientWeapon cWeapon;
             
-            for (byte i = 0; i < 45; i++)
+            for (byte i = 0; i < CONSTANTS.ClientWeaponsCnt; i++)
             {
                 cWeapon = client.Weapons[i];
                 SrlzByte(b_weapons, cWeapon.Level, ref idx);
@@ -289,7 +289,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientWeapon cWeapon;
-            for (byte i = 0; i < 45; i++)
+            for (byte i = 0; i < CONSTANTS.ClientWeaponsCnt; i++)
             {
                 cWeapon = new ClientWeapon();
                 cWeapon.Level = DeSrlzByte(byteArray, ref idx);
@@ -303,10 +303,10 @@ namespace ServerClientCommon
         public static byte[] SerializeEquipments(GameClient client)
         {
             int idx = 0;
-            byte[] b_equipments = new byte[160];
+            byte[] b_equipments = new byte[CONSTANTS.DBEquipmntsLength];
             ClientEquipment cEquipment;
 
-            for (byte i = 0; i < 20; i++)
+            for (byte i = 0; i < CONSTANTS.ClientEquipmntCnt; i++)
             {
                 cEquipment = client.Equipments[i];
                 SrlzByte(b_equipments, cEquipment.Level, ref idx);
@@ -322,7 +322,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientEquipment cEquipment;
-            for (byte i = 0; i < 20; i++)
+            for (byte i = 0; i < CONSTANTS.ClientEquipmntCnt; i++)
             {
                 cEquipment = new ClientEquipment();
                 cEquipment.Level = DeSrlzByte(byteArray, ref idx);
@@ -336,10 +336,10 @@ namespace ServerClientCommon
         public static byte[] SerializeRegions(GameClient client)
         {
             int idx = 0;
-            byte[] b_regions = new byte[50];
+            byte[] b_regions = new byte[CONSTANTS.DBRegionLength];
             ClientRegion cRegion;
 
-            for (byte i = 0; i < 10; i++)
+            for (byte i = 0; i < CONSTANTS.ClientRegionsCnt; i++)
             {
                 cRegion = client.Regions[i];
                 SrlzByte(b_regions, (byte)cRegion.Condition, ref idx);
@@ -353,7 +353,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientRegion cRegion;
-            for (byte i = 0; i < 10; i++)
+            for (byte i = 0; i < CONSTANTS.ClientRegionsCnt; i++)
             {
                 cRegion = new ClientRegion();
                 cRegion.Condition = (ClientItemCondition)DeSrlzByte(byteArray, ref idx);
@@ -366,10 +366,10 @@ namespace ServerClientCommon
         public static byte[] SerializeDefendLogs(GameClient client)
         {
             int idx = 0;
-            byte[] b_defendLogs = new byte[375];
+            byte[] b_defendLogs = new byte[CONSTANTS.DBDefendLogsLength];
             ClientMessageLogs messageLog;
 
-            for (byte i = 0; i < 15; i++)
+            for (byte i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
             {
                 messageLog = client.DefenceLogs[i];
                 SrlzInt(b_defendLogs, messageLog.ReplyID, ref idx);
@@ -394,7 +394,7 @@ namespace ServerClientCommon
         {
             int idx = 0;
             ClientMessageLogs messageLog;
-            for (byte i = 0; i < 15; i++)
+            for (byte i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
             {
                 messageLog = new ClientMessageLogs();
                 messageLog.ReplyID = DeSrlzInt(byteArray, ref idx);
@@ -417,10 +417,10 @@ namespace ServerClientCommon
         public static byte[] SerializeAttackLogs(GameClient client)
         {
             int idx = 0;
-            byte[] b_attackLogs = new byte[375];
+            byte[] b_attackLogs = new byte[CONSTANTS.DBAttackLogsLength];
             ClientMessageLogs messageLog;
 
-            for (byte i = 0; i < 15; i++)
+            for (byte i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
             {
                 messageLog = client.AttackLogs[i];
             }
@@ -431,7 +431,7 @@ namespace ServerClientCommon
         public static void DeSerializeAttackLogs(byte[] byteArray, GameClient client)
         {
             int idx = 0;
-            for (byte i = 0; i < 15; i++)
+            for (byte i = 0; i < CONSTANTS.ClientMessagesCnt; i++)
             {
                 client.AttackLogs[i] = default(ClientMessageLogs);
             }
@@ -444,7 +444,7 @@ namespace ServerClientCommon
             
             SrlzByte(b_opponent, (byte)0, ref idx);//0 to make sure reading this offset of data will get nothing as long as there are no reading caused by logical error 
             SrlzInt(b_opponent, client.ClientID, ref idx);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientNameCnt; i++)
             {
                 SrlzChar(b_opponent, client.Name[i], ref idx);
             }
@@ -455,7 +455,7 @@ namespace ServerClientCommon
             SrlzInt(b_opponent, client.Money, ref idx);
             SrlzInt(b_opponent, client.Trophy, ref idx);
             SrlzByte(b_opponent, client.RegionID, ref idx);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientTowersCnt; i++)
             {
                 if ((byte)((byte)client.Towers[i].ExtraFlags & (byte)ClientBuildingExtraFlags.Repairing) == 1)
                 {
@@ -471,7 +471,7 @@ namespace ServerClientCommon
                 SrlzShort(b_opponent, client.Towers[i].Position.Z, ref idx);
                 SrlzByte(b_opponent, client.Towers[i].Rotation, ref idx);
             }
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientTrapsCnt; i++)
             {
                 if ((byte)((byte)client.Traps[i].ExtraFlags & (byte)ClientBuildingExtraFlags.Repairing) == 1)
                 {
@@ -501,7 +501,7 @@ namespace ServerClientCommon
         {
             int idx = 1;
             client.ClientID = DeSrlzInt(byteArray, ref idx);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientNameCnt; i++)
             {
                 client.Name[i] = DeSrlzChar(byteArray, ref idx);
             }
@@ -512,7 +512,7 @@ namespace ServerClientCommon
             client.Money = DeSrlzInt(byteArray, ref idx);
             client.Trophy = DeSrlzInt(byteArray, ref idx);
             client.RegionID = DeSrlzByte(byteArray, ref idx);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientTowersCnt; i++)
             {
                 client.Towers[i].ID = (ClientTowerID)DeSrlzByte(byteArray, ref idx);
                 client.Towers[i].Level = DeSrlzByte(byteArray, ref idx);
@@ -521,7 +521,7 @@ namespace ServerClientCommon
                 client.Towers[i].Position.Z = DeSrlzShort(byteArray, ref idx);
                 client.Towers[i].Rotation = DeSrlzByte(byteArray, ref idx);
             }
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < CONSTANTS.ClientTrapsCnt; i++)
             {
                 client.Traps[i].ID = (ClientTrapID)DeSrlzByte(byteArray, ref idx);
                 client.Traps[i].Level = DeSrlzByte(byteArray, ref idx);
@@ -545,7 +545,7 @@ namespace ServerClientCommon
             sw.WriteLine(String.Format("RegionID;{0};", embedClient.RegionID));
             sw.WriteLine(String.Format("BombPos;{0};{1};{2};", embedClient.ExtraInfo[0].BombPos.X, embedClient.ExtraInfo[0].BombPos.Y, embedClient.ExtraInfo[0].BombPos.Z));
             sw.WriteLine(String.Format("SafePos;{0};{1};{2};", embedClient.ExtraInfo[0].SafePos.X, embedClient.ExtraInfo[0].SafePos.Y, embedClient.ExtraInfo[0].SafePos.Z));
-            for (int i = 0; i < 20; ++i)
+            for (int i = 0; i < CONSTANTS.ClientTowersCnt; ++i)
             {
                 if((byte)((byte)embedClient.Towers[i].ExtraFlags & (byte)ClientBuildingExtraFlags.Repairing) == 1)
                 {
@@ -586,7 +586,7 @@ namespace ServerClientCommon
             embedClient.ExtraInfo[0].SafePos.Y = Int16.Parse(substr[2]);
             embedClient.ExtraInfo[0].SafePos.Z = Int16.Parse(substr[3]);
             
-            for (int i = 0; i < 20; ++i)
+            for (int i = 0; i < CONSTANTS.ClientTowersCnt; ++i)
             {
                 substr = lines[i + 4].Split(fieldSeparators);
                 embedClient.Towers[i].ID = (ClientTowerID)(byte.Parse(substr[1]));
