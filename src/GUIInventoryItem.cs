@@ -50,7 +50,7 @@ public class GUIInventoryItem : MonoBehaviour {
 	public int TowerNo() {
 		for (int i=0; i<Manager.Client.Towers.Length; i ++) {
 			ServerClientCommon.ClientTower tower = Manager.Client.Towers[i];
-			if (tower.ID==TowerID && (((byte)Manager.Client.Towers[i].ExtraFlags)&1)==1) {
+			if (tower.ID==TowerID && (tower.ExtraFlags&ServerClientCommon.ClientTower.ClientTowerFlags.VirtualTower)==ServerClientCommon.ClientTower.ClientTowerFlags.VirtualTower) {
 				return (i);
 			}
 		}

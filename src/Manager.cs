@@ -273,11 +273,11 @@ public class Manager : MonoBehaviour
 
 		if(TestServer)
 		{
-			ServerIP = new IPEndPoint(IPAddress.Parse(TestServerAddress), 11000);
+			ServerIP = new IPEndPoint(IPAddress.Parse(TestServerAddress), CONSTANTS.Port);
 		}
 		else
 		{
-			ServerIP = new IPEndPoint(IPAddress.Parse(ServerAddress), 11000);
+			ServerIP = new IPEndPoint(IPAddress.Parse(ServerAddress), CONSTANTS.Port);
 		}
 		UdpManager.Connect(ServerIP);
 		UdpManager.BeginReceive(DataRecieved, UdpManager);
@@ -298,7 +298,7 @@ public class Manager : MonoBehaviour
 	{
 		if (res.AsyncState == UdpManager)
 		{
-			IPEndPoint RecieveIPEndPoiunt = new IPEndPoint(IPAddress.Any, 11000);
+			IPEndPoint RecieveIPEndPoiunt = new IPEndPoint(IPAddress.Any, CONSTANTS.Port);
 			if (UdpManager.Client == null)
 				return;
 			try
@@ -658,7 +658,7 @@ public class Manager : MonoBehaviour
 					loc.Y = short.Parse(arrloc[1]);
 					loc.Z = short.Parse(arrloc[2]);
 					DefendTowers[i].GridToPosition(loc);
-					DefendTowers[i].transform.localEulerAngles = new Vector3(0, byte.Parse(arrloc[3]) * 1.412f, 0);
+					DefendTowers[i].transform.localEulerAngles = new Vector3(0, byte.Parse(arrloc[3]) * DefendTower.RotationUnit, 0);
 					Client.Towers[i].Rotation = byte.Parse(arrloc[3]);
 					Client.Towers[i].ExtraFlags = (ClientBuildingExtraFlags)(byte.Parse(arrloc[4]));
 				}
@@ -784,9 +784,9 @@ public class Manager : MonoBehaviour
 
 		Vector2 stairMinMaxY = LevelManager.Me.MinMaxY;
 		Rect rect = LevelManager.Me.LOSPlane.RealRect;
-		PlayerAssets.Me.playerObj.transform.position = new Vector3(rect.xMin + (float)(AttackPointPos.X) / 10000 * rect.width,
-			stairMinMaxY.x + (float)(AttackPointPos.Y) / 10000 * (stairMinMaxY.y - stairMinMaxY.x),
-			rect.yMin + (float)(AttackPointPos.Z) / 10000 * rect.height);
+		PlayerAssets.Me.playerObj.transform.position = new Vector3(rect.xMin + (float)(AttackPointPos.X) / DefendTower.GridSize * rect.width,
+			stairMinMaxY.x + (float)(AttackPointPos.Y) / DefendTower.GridSize * (stairMinMaxY.y - stairMinMaxY.x),
+			rect.yMin + (float)(AttackPointPos.Z) / DefendTower.GridSize * rect.height);
 
 		StrikeCoverManager.Me.ResetCovers();
 

@@ -73,7 +73,7 @@ public class WidgetInventory : MenuWidget
             {
                 if ((int)t.ID == towerIDs[i])
                 {
-                    if (((byte)t.ExtraFlags & 1) == 1)
+                    if ((t.ExtraFlags & ClientTower.ClientTowerFlags.VirtualTower) == ClientTower.ClientTowerFlags.VirtualTower)
                     {
                         towerCounts[i]++;
                     }

@@ -6,6 +6,6 @@ namespace ServerClientCommon
     public enum ClientTasksFlags : int
     {
         None = 0,
-        InviteRedeem = 2 // GUESS: bit 0 is CONSTANTS.TaskID.RateTheGame
+        InviteRedeem = 2 // bit 0 is CONSTANTS.TaskID.RateTheGame
     }
 }

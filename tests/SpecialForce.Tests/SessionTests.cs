@@ -7,9 +7,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The session's jobs, run as the player runs the game, against the server stand-in on loopback.
+// The session's requests, run as the player runs the game, against the server stand-in on loopback.
 [Collection("Network")]
-public class SessionJobTests
+public class SessionTests
 {
     static bool Loaded()
     {
