@@ -11,7 +11,7 @@ public class DefendTower : MonoBehaviour
     public Vector3 HealthBarOffset = new Vector3(0f, 2.2f, 0f);
     public float RotationStep = 45f;
 
-    internal const float GridSize = 10000f;
+    private const float GridSize = 10000f;
     internal const float RotationUnit = 1.412f;
     private const float MinBuildingDistance = 3f;   // metres between two buildings of a base
     private const float PickRadius = 0.06f;         // fraction of the screen height

@@ -782,11 +782,7 @@ public class Manager : MonoBehaviour
 			BonusGoldItem.gameObject.SetActive(false);
 		}
 
-		Vector2 stairMinMaxY = LevelManager.Me.MinMaxY;
-		Rect rect = LevelManager.Me.LOSPlane.RealRect;
-		PlayerAssets.Me.playerObj.transform.position = new Vector3(rect.xMin + (float)(AttackPointPos.X) / DefendTower.GridSize * rect.width,
-			stairMinMaxY.x + (float)(AttackPointPos.Y) / DefendTower.GridSize * (stairMinMaxY.y - stairMinMaxY.x),
-			rect.yMin + (float)(AttackPointPos.Z) / DefendTower.GridSize * rect.height);
+		PlayerAssets.Me.playerObj.transform.position = DefendTower.GridToWorld(AttackPointPos);
 
 		StrikeCoverManager.Me.ResetCovers();
 
