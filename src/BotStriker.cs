@@ -846,14 +846,14 @@ public class BotStriker : BotBody {
 
 	public void OccupyLater(StrikerCover newCover)
 	{
+		if (MyLaterCover != null)
+			MyLaterCover.UnOccupy();
+		MyLaterCover = newCover;
 		if (newCover == null)
 		{
 			return;
 		}
 
-		if (MyLaterCover != null)
-			MyLaterCover.UnOccupy();
-		MyLaterCover = newCover;
 		MyLaterCover.Occupy(this);
 	}
 
@@ -899,9 +899,7 @@ public class BotStriker : BotBody {
 		if (IsDead)
 		{
 			OccupyNewCover(null);
-			if (MyLaterCover != null)
-				MyLaterCover.UnOccupy();
-			MyLaterCover = null;
+			OccupyLater(null);
 		}
 	}
 
